@@ -1,0 +1,10 @@
+/// <summary>
+/// Prints a message when it receives OnUserClick, which ClickRayCast sends.
+/// </summary>
+public class ClickBehaviorZoomTo : UnityEngine.MonoBehaviour
+{	
+    public void OnUserClick()
+	{
+		print( "clicked on object with click behavior zoom to" );
+	}
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// Requires a CameraTarget on the same GameObject; Activate and Deactivate take a fade flag.
+/// </summary>
+[ UnityEngine.RequireComponent( typeof( CameraTarget ) ) ]
+public class FixedCamera : UnityEngine.MonoBehaviour 
+{
+    public void Activate( bool _fade )
+    {
+    }
+
+    public void Deactivate( bool _fade )
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FlyingMoney : MonoBehaviour
+{
+	void Start ()
+	{
+	}
+	
+	void Update ()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+#if UNITY_IOS
+#endif
+
+using UnityEngine;
+using UnityEngine.Events;
+
+public class RateMyAppWrapper
+{
+}
