@@ -1,6 +1,59 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+[System.Serializable]
+public class ActionInfo
+{
+	public ActionType type;
+	public int xp;
+}
+
+[System.Serializable]
+public class AchievementInfo
+{
+	public string loca;
+	public ActionType action;
+	public AnimalType animal;
+	public AchievementCount[] counts;
+
+	[HideInInspector]
+	public string title;
+}
+
+[System.Serializable]
+public class AchievementCount
+{
+	public int count;
+	public int reward;
+
+	[HideInInspector]
+	public string text;
+	[HideInInspector]
+	public bool done;
+	[HideInInspector]
+	public bool collected;
+}
+
+[System.Serializable]
+public class AdoptionGold
+{
+	public AnimalType animal;
+	public int gold;
+}
+
+[System.Serializable]
+public class SortedEntry
+{
+	public int a;
+	public int i;
+
+	public SortedEntry(int _a, int _i)
+	{
+		a = _a;
+		i = _i;
+	}
+}
+
 public class ActionCounter : IScrollableWindow
 {
 	public ActionInfo[] actions;
@@ -48,10 +101,10 @@ public class ActionCounter : IScrollableWindow
 	void Awake()
 	{
 		instance = this;
-		count = new int[(int)ActionType.num][];
-		for (int i = 0; i < (int)ActionType.num; i++)
+		count = new int[(int)ActionType.numActions][];
+		for (int i = 0; i < (int)ActionType.numActions; i++)
 		{
-			count[i] = new int[(int)AnimalType.num];
+			count[i] = new int[(int)AnimalType.numTypes];
 		}
 	}
 
@@ -156,7 +209,7 @@ public class ActionCounter : IScrollableWindow
 
 	public static void OnMoney(int _value)
 	{
-		count[(int)ActionType.coinsAll][(int)AnimalType.none] += _value;
+		count[(int)ActionType.earnMoney][(int)AnimalType.none] += _value;
 		CheckAchievements(true);
 	}
 
@@ -209,17 +262,17 @@ public class ActionCounter : IScrollableWindow
 			}
 		}
 		savestring += '&';
-		for (int i = 0; i < (int)ActionType.num; i++)
+		for (int i = 0; i < (int)ActionType.numActions; i++)
 		{
-			for (int j = 0; j < (int)AnimalType.num; j++)
+			for (int j = 0; j < (int)AnimalType.numTypes; j++)
 			{
 				savestring += count[i][j];
-				if (j + 1 < (int)AnimalType.num)
+				if (j + 1 < (int)AnimalType.numTypes)
 				{
 					savestring += '|';
 				}
 			}
-			if (i + 1 < (int)ActionType.num)
+			if (i + 1 < (int)ActionType.numActions)
 			{
 				savestring += '&';
 			}

@@ -14,6 +14,10 @@ public class ClickRayCast : UnityEngine.MonoBehaviour
 
 	public void Update() 
 	{
+		if ( UnityEngine.Input.touchCount > 0 )
+			HandleTouchInput();
+		else
+			HandleMouseInput();
 	}
 
     private void HandleMouseInput()

@@ -45,6 +45,7 @@ public class SeasonManager : MonoBehaviour
 	private void Start()
 	{
 		instance = this;
+		actDate = useOverrideDate ? new GameTime(overrideDate) : new GameTime(DateTime.Now);
 	}
 	
 	private void Update()

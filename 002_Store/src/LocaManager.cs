@@ -113,7 +113,7 @@ public class LocaManager : MonoBehaviour
 	// checks if the given locale has a fallback language ("de" if given "de-at") ending at english, and returns this fallback locale or null
 	private static string GetFallbackLanguage (string _language)
 	{
-		if (string.IsNullOrEmpty (_language) || string.Equals (_language, "en")) return null;
+		if (_language == null || string.Equals (_language, "en")) return null;
 		
 		int pos = _language.IndexOf ('-');
 		

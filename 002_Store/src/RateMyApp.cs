@@ -33,5 +33,7 @@ public class RateMyApp : MonoBehaviour
     /// </summary>
     public void ShowReviewPopup(string _receiverObjectName)
     {
+        Application.OpenURL(urlGoogle + appIdFreeGoogle);
+        GameObject.Find(_receiverObjectName).SendMessage("OnRateMyAppButtonResult", "review page opened");
     }
 }

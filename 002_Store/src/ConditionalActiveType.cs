@@ -1,0 +1,5 @@
+public enum ConditionalActiveType
+{
+	online,
+	offline
+}

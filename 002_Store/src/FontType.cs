@@ -1,0 +1,7 @@
+public enum FontType
+{
+	undef,
+	std,
+	bold,
+	counter
+}

@@ -1,0 +1,262 @@
+// Stand-in for the Unity engine: Object, GameObject, Component, Behaviour, MonoBehaviour, attributes
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		[NonSerialized] internal bool destroyed;
+		[NonSerialized] internal bool destroyPending;
+		string objName;
+
+		public virtual string name { get { return objName; } set { objName = value; } }
+
+		public static bool operator ==(Object _a, Object _b)
+		{
+			bool aNull = ReferenceEquals(_a, null) || _a.destroyed;
+			bool bNull = ReferenceEquals(_b, null) || _b.destroyed;
+			if (aNull || bNull)
+				return aNull && bNull;
+			return ReferenceEquals(_a, _b);
+		}
+		public static bool operator !=(Object _a, Object _b) { return !(_a == _b); }
+		public static implicit operator bool(Object _o) { return _o != null; }
+		public override bool Equals(object _o) { return _o is Object o ? this == o : (_o == null && destroyed); }
+		public override int GetHashCode() { return base.GetHashCode(); }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+		public static void Destroy(Object _obj) { Engine.DestroyLater(_obj); }
+		public static void Destroy(Object _obj, float _delay) { Engine.DestroyLater(_obj); }
+		public static void DestroyImmediate(Object _obj) { Engine.DestroyNow(_obj); }
+		public static void DontDestroyOnLoad(Object _obj)
+		{
+			GameObject go = _obj as GameObject ?? (_obj as Component)?.gameObject;
+			if (go != null)
+				go.transform.root.gameObject.keep = true;
+		}
+
+		public static Object Instantiate(Object _original) { return Engine.Clone(_original); }
+		public static T Instantiate<T>(T _original) where T : Object { return (T)Engine.Clone(_original); }
+		public static Object Instantiate(Object _original, Vector3 _position, Quaternion _rotation)
+		{
+			Object o = Engine.Clone(_original);
+			Transform t = o is GameObject g ? g.transform : ((Component)o).transform;
+			t.position = _position;
+			t.rotation = _rotation;
+			return o;
+		}
+
+		public static Object FindObjectOfType(Type _type)
+		{
+			foreach (GameObject go in Engine.objects)
+				if (go.activeInHierarchy)
+					foreach (Component c in go.components)
+						if (_type.IsInstanceOfType(c) && !c.destroyed)
+							return c;
+			return null;
+		}
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+	}
+
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public class GameObject : Object
+	{
+		[NonSerialized] internal List<Component> components = new List<Component>();
+		[NonSerialized] internal bool template, keep, pending;
+		[NonSerialized] internal bool active = true;
+		Transform trans;
+		public int layer;
+		public string tag = "Untagged";
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string _name)
+		{
+			name = _name;
+			trans = new Transform();
+			trans.gameObject = this;
+			components.Add(trans);
+			Engine.Register(this);
+		}
+
+		public Transform transform { get { return trans; } }
+		public GameObject gameObject { get { return this; } }
+		public bool activeSelf { get { return active; } }
+		public bool activeInHierarchy { get { return active && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); } }
+
+		public void SetActive(bool _value)
+		{
+			if (active == _value)
+				return;
+			active = _value;
+			if (!pending && !template)
+				Engine.RefreshHierarchy(this);
+		}
+
+		public Component AddComponent(Type _type)
+		{
+			Component c = (Component)Activator.CreateInstance(_type, true);
+			c.gameObject = this;
+			components.Add(c);
+			foreach (RequireComponent r in _type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+					if (t != null && GetComponent(t) == null)
+						AddComponent(t);
+			if (!pending && !template)
+				Engine.Activate(this, c);
+			return c;
+		}
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+		public Component GetComponent(Type _type)
+		{
+			foreach (Component c in components)
+				if (_type.IsInstanceOfType(c) && !c.destroyed)
+					return c;
+			return null;
+		}
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public T[] GetComponents<T>()
+		{
+			List<T> l = new List<T>();
+			foreach (Component c in components)
+				if (c is T t && !c.destroyed)
+					l.Add(t);
+			return l.ToArray();
+		}
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = trans; t != null; t = t.parent)
+				if (t.gameObject.activeInHierarchy || t == trans)
+				{
+					Component c = t.gameObject.GetComponent(typeof(T));
+					if (c != null)
+						return (T)(object)c;
+				}
+			return default(T);
+		}
+		public T GetComponentInChildren<T>()
+		{
+			Component c = GetComponent(typeof(T));
+			if (c != null)
+				return (T)(object)c;
+			foreach (Transform ch in trans.children)
+			{
+				T r = ch.gameObject.GetComponentInChildren<T>();
+				if (r != null)
+					return r;
+			}
+			return default(T);
+		}
+
+		public void SendMessage(string _method) { SendMessage(_method, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string _method, object _value) { SendMessage(_method, _value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string _method, SendMessageOptions _options) { SendMessage(_method, null, _options); }
+		public void SendMessage(string _method, object _value, SendMessageOptions _options)
+		{
+			bool found = false;
+			foreach (Component c in components.ToArray())
+			{
+				if (c.destroyed)
+					continue;
+				MethodInfo m = Engine.FindMethod(c.GetType(), _method);
+				if (m == null)
+					continue;
+				found = true;
+				m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { _value });
+			}
+			if (!found && _options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + _method + " has no receiver!");
+		}
+
+		public static GameObject Find(string _name)
+		{
+			foreach (GameObject go in Engine.objects)
+				if (go.name == _name && go.activeInHierarchy)
+					return go;
+			return null;
+		}
+	}
+
+	public class Component : Object
+	{
+		[NonSerialized] internal GameObject go;
+		public GameObject gameObject { get { return go; } internal set { go = value; } }
+		public Transform transform { get { return go.transform; } }
+		public override string name { get { return go.name; } set { go.name = value; } }
+		public string tag { get { return go.tag; } }
+
+		public Component GetComponent(Type _type) { return go.GetComponent(_type); }
+		public T GetComponent<T>() { return go.GetComponent<T>(); }
+		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
+		public void SendMessage(string _method) { go.SendMessage(_method); }
+		public void SendMessage(string _method, object _value) { go.SendMessage(_method, _value); }
+		public void SendMessage(string _method, object _value, SendMessageOptions _options) { go.SendMessage(_method, _value, _options); }
+	}
+
+	public class Behaviour : Component
+	{
+		bool isEnabled = true;
+		public bool enabled
+		{
+			get { return isEnabled; }
+			set
+			{
+				if (isEnabled == value)
+					return;
+				isEnabled = value;
+				if (this is MonoBehaviour mb)
+					Engine.Refresh(mb);
+			}
+		}
+		public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool awoken, started, live;
+		public bool useGUILayout = true;
+
+		public Coroutine StartCoroutine(IEnumerator _routine) { return Engine.StartCoroutine(this, _routine); }
+		public void StopCoroutine(Coroutine _routine) { if (_routine != null) _routine.done = true; }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+		public static void print(object _message) { Debug.Log(_message); }
+	}
+
+	public class YieldInstruction { }
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal float seconds;
+		public WaitForSeconds(float _seconds) { seconds = _seconds; }
+	}
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour owner;
+		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal float waitUntil;
+		internal Coroutine waitFor;
+		internal bool done;
+	}
+
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type _type) { m_Type0 = _type; }
+		public RequireComponent(Type _type, Type _type2) { m_Type0 = _type; m_Type1 = _type2; }
+		public RequireComponent(Type _type, Type _type2, Type _type3) { m_Type0 = _type; m_Type1 = _type2; m_Type2 = _type3; }
+	}
+	public class HideInInspector : Attribute { }
+	public class SerializeField : Attribute { }
+	public class TextAreaAttribute : Attribute
+	{
+		public TextAreaAttribute() { }
+		public TextAreaAttribute(int _minLines, int _maxLines) { }
+	}
+}
