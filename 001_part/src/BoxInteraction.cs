@@ -70,6 +70,7 @@ public class BoxInteraction : MonoBehaviour
 		instance.box = _box;
 		instance.strokedAnimal = null;
 		instance.sweeping = false;
+		FocusManager.ReleaseFocus(instance.gameObject);
 	}
 
 	public static void OnAnimalRemoved()

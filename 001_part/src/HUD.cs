@@ -68,6 +68,7 @@ public class HUD : MonoBehaviour {
 			if(locales[i].langID == LocaManager.activeLocale)
 				locale = locales[i];
 		}
+		startNews.style.normal.background = locale.news;
 	}
 
 	void Update() {
@@ -97,7 +98,6 @@ public class HUD : MonoBehaviour {
 		GUI.DrawTexture(startTitle.rect, locale.title);
 		if(locked)
 			return;
-		startNews.style.normal.background = locale.news;
 		if(GUI.Button(startNews.rect, string.Empty, startNews.style))
 			Press(Btn.news, 0);
 		if(GUI.Button(startPlay.rect, string.Empty, startPlay.style))

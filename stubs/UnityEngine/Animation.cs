@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+	[System.Serializable]
 	public class AnimationEvent
 	{
 		public string functionName = "";
@@ -30,6 +31,7 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
+		[System.Serializable]
 		class Binding
 		{
 			public string parameter, state;
@@ -123,7 +125,7 @@ namespace UnityEngine
 				s.OnStateEnter(this, Info(_b), 0);
 		}
 
-		internal void Advance(float _dt)
+		internal override void Advance(float _dt)
 		{
 			CheckTriggers();
 			Binding b = current;
@@ -154,7 +156,7 @@ namespace UnityEngine
 		public bool Play() { playing = clip != null; playTime = 0; return playing; }
 		public void Stop() { playing = false; }
 
-		internal void Advance(float _dt)
+		internal override void Advance(float _dt)
 		{
 			if (!playing)
 				return;

@@ -83,14 +83,14 @@ namespace UnityEngine
 		static Stack<Rect> groups = new Stack<Rect>();
 		internal static bool clickUsed;
 
-		internal static void BeginFrame()
+		// state that each OnGUI call starts with
+		internal static void BeginCall()
 		{
 			color = Color.white;
 			backgroundColor = Color.white;
 			enabled = true;
 			matrix = Matrix4x4.identity;
 			groups.Clear();
-			clickUsed = false;
 		}
 
 		static Rect ToScreen(Rect _rect)

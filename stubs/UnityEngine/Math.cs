@@ -13,6 +13,8 @@ namespace UnityEngine
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
 		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
+		public void Normalize() { this = normalized; }
+		public void Set(float _x, float _y) { x = _x; y = _y; }
 		public static float Distance(Vector2 _a, Vector2 _b) { return (_a - _b).magnitude; }
 		public static float Dot(Vector2 _a, Vector2 _b) { return _a.x * _b.x + _a.y * _b.y; }
 		public static Vector2 Lerp(Vector2 _a, Vector2 _b, float _t) { _t = Mathf.Clamp01(_t); return _a + (_b - _a) * _t; }
@@ -54,6 +56,7 @@ namespace UnityEngine
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 		public void Normalize() { this = normalized; }
+		public void Set(float _x, float _y, float _z) { x = _x; y = _y; z = _z; }
 		public static float Distance(Vector3 _a, Vector3 _b) { return (_a - _b).magnitude; }
 		public static float Dot(Vector3 _a, Vector3 _b) { return _a.x * _b.x + _a.y * _b.y + _a.z * _b.z; }
 		public static Vector3 Cross(Vector3 _a, Vector3 _b)
@@ -264,6 +267,7 @@ namespace UnityEngine
 		public static int Abs(int _i) { return Math.Abs(_i); }
 		public static float Sin(float _f) { return (float)Math.Sin(_f); }
 		public static float Cos(float _f) { return (float)Math.Cos(_f); }
+		public static float Tan(float _f) { return (float)Math.Tan(_f); }
 		public static float Atan(float _f) { return (float)Math.Atan(_f); }
 		public static float Atan2(float _y, float _x) { return (float)Math.Atan2(_y, _x); }
 		public static float Sqrt(float _f) { return (float)Math.Sqrt(_f); }
@@ -304,6 +308,8 @@ namespace UnityEngine
 	{
 		public float x, y, width, height;
 		public Rect(float _x, float _y, float _width, float _height) { x = _x; y = _y; width = _width; height = _height; }
+		public Rect(Rect _source) { this = _source; }
+		public void Set(float _x, float _y, float _width, float _height) { x = _x; y = _y; width = _width; height = _height; }
 		public Rect(Vector2 _position, Vector2 _size) { x = _position.x; y = _position.y; width = _size.x; height = _size.y; }
 		public float xMin { get { return x; } set { width += x - value; x = value; } }
 		public float yMin { get { return y; } set { height += y - value; y = value; } }
@@ -312,6 +318,7 @@ namespace UnityEngine
 		public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } set { x = value.x - width / 2; y = value.y - height / 2; } }
 		public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
 		public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
+		public static Rect MinMaxRect(float _xmin, float _ymin, float _xmax, float _ymax) { return new Rect(_xmin, _ymin, _xmax - _xmin, _ymax - _ymin); }
 		public bool Contains(Vector2 _p) { return _p.x >= xMin && _p.x < xMax && _p.y >= yMin && _p.y < yMax; }
 		public bool Contains(Vector3 _p) { return Contains((Vector2)_p); }
 		public static bool operator ==(Rect _a, Rect _b) { return _a.x == _b.x && _a.y == _b.y && _a.width == _b.width && _a.height == _b.height; }

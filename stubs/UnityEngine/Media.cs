@@ -23,6 +23,7 @@ namespace UnityEngine
 		public void Play() { playing = clip != null; }
 		public void Stop() { playing = false; }
 		public void PlayOneShot(AudioClip _clip) { }
+		internal override void Activated() { if (playOnAwake) Play(); }
 		public void PlayOneShot(AudioClip _clip, float _volume) { }
 	}
 
@@ -55,6 +56,7 @@ namespace UnityEngine
 		public void Play() { playing = true; playTime = 0; }
 		public void Stop() { playing = false; }
 		public void Clear() { }
+		internal override void Activated() { if (playOnAwake) Play(); }
 
 		internal override void Advance(float _dt)
 		{
@@ -188,8 +190,9 @@ namespace UnityEngine
 
 	public class TextAsset : Object
 	{
-		public TextAsset(string _text) { text = _text; }
-		public string text { get; private set; }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(text); } }
+		byte[] data;
+		public TextAsset(byte[] _bytes) { data = _bytes; }
+		public byte[] bytes { get { return data; } }
+		public string text { get { return new StreamReader(new MemoryStream(data), Encoding.UTF8).ReadToEnd(); } }
 	}
 }

@@ -2,14 +2,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
 	public class Object
 	{
 		[NonSerialized] internal bool destroyed;
-		[NonSerialized] internal bool destroyPending;
 		string objName;
 
 		public virtual string name { get { return objName; } set { objName = value; } }
@@ -66,7 +64,7 @@ namespace UnityEngine
 	public class GameObject : Object
 	{
 		[NonSerialized] internal List<Component> components = new List<Component>();
-		[NonSerialized] internal bool template, keep, pending;
+		[NonSerialized] internal bool template, keep, pending, wasActive;
 		[NonSerialized] internal bool active = true;
 		Transform trans;
 		public int layer;
@@ -96,15 +94,32 @@ namespace UnityEngine
 				Engine.RefreshHierarchy(this);
 		}
 
+		internal bool IsTemplate() { return template || trans.parent != null && trans.parent.gameObject.IsTemplate(); }
+
 		public Component AddComponent(Type _type)
 		{
+			foreach (RequireComponent r in _type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+					if (rt != null && GetComponent(rt) == null)
+						AddComponent(rt);
 			Component c = (Component)Activator.CreateInstance(_type, true);
 			c.gameObject = this;
+			if (c is Transform t)
+			{
+				// a RectTransform takes the Transform's place
+				t.localPosition = trans.localPosition;
+				t.localRotation = trans.localRotation;
+				t.localScale = trans.localScale;
+				t.parentT = trans.parentT;
+				if (t.parentT != null)
+					t.parentT.children[t.parentT.children.IndexOf(trans)] = t;
+				t.children = trans.children;
+				foreach (Transform ch in t.children)
+					ch.parentT = t;
+				components[0] = trans = t;
+				return t;
+			}
 			components.Add(c);
-			foreach (RequireComponent r in _type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (t != null && GetComponent(t) == null)
-						AddComponent(t);
 			if (!pending && !template)
 				Engine.Activate(this, c);
 			return c;
@@ -159,15 +174,8 @@ namespace UnityEngine
 		{
 			bool found = false;
 			foreach (Component c in components.ToArray())
-			{
-				if (c.destroyed)
-					continue;
-				MethodInfo m = Engine.FindMethod(c.GetType(), _method);
-				if (m == null)
-					continue;
-				found = true;
-				m.Invoke(c, m.GetParameters().Length == 0 ? null : new object[] { _value });
-			}
+				if (c is MonoBehaviour mb && !c.destroyed)
+					found |= Engine.Call(mb, _method, _value);
 			if (!found && _options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + _method + " has no receiver!");
 		}
@@ -191,6 +199,8 @@ namespace UnityEngine
 
 		public Component GetComponent(Type _type) { return go.GetComponent(_type); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
+		internal virtual void Advance(float _dt) { }
+		internal virtual void Activated() { }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
@@ -240,6 +250,7 @@ namespace UnityEngine
 		internal MonoBehaviour owner;
 		internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal float waitUntil;
+		internal int lastStep = -1;
 		internal Coroutine waitFor;
 		internal bool done;
 	}

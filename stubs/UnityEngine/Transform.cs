@@ -8,8 +8,8 @@ namespace UnityEngine
 
 	public class Transform : Component, IEnumerable
 	{
-		internal Transform parentT;
-		internal List<Transform> children = new List<Transform>();
+		[System.NonSerialized] internal Transform parentT;
+		[System.NonSerialized] internal List<Transform> children = new List<Transform>();
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;

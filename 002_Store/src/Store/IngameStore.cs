@@ -256,7 +256,7 @@ public class IngameStore : MonoBehaviour
       Debug.Log ("IngameStore: billingNotSupportedEvent: " + _error);
    }
 
-   public void OnQueryInventorySucceededEvent (Inventory _inventory)
+   public void OnQueryInventorySucceededEvent (OnePF.Inventory _inventory)
    {
       Debug.Log ("IngameStore: OnQueryInventorySucceededEvent");
 

@@ -1,4 +1,4 @@
-// Stand-in for the cross promotion plugin: showing takes the input lock through the host's callbacks, the banner is a blank placeholder.
+// Stand-in for the cross promotion plugin: showing takes the input lock through the game's callbacks, the banner is a blank placeholder.
 using UnityEngine;
 
 namespace CrossPromo
@@ -7,7 +7,7 @@ namespace CrossPromo
 
 	public delegate void FocusRequestDelegate(StandardDelegate _onGranted);
 
-	public enum PlatformID { undef, google, amazon, ios }
+	public enum PlatformID { undef, google }
 
 	public enum State { hide, show }
 

@@ -1,0 +1,28 @@
+// The host's part (stands in for Unity's player): `dotnet run --project Host [--data DIR]` starts the game and reads commands from standard input.
+using System;
+using System.IO;
+
+static class Program
+{
+	static int Main(string[] _args)
+	{
+		string data = Path.Combine(HostSession.root, "Host", "data");
+		for (int i = 0; i + 1 < _args.Length; i++)
+			if (_args[i] == "--data")
+				data = _args[++i];
+		HostSession session = new HostSession(data);
+		string line;
+		while (!session.quit && (line = Console.ReadLine()) != null)
+		{
+			try
+			{
+				Console.Write(session.Execute(line));
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("host: " + e);
+			}
+		}
+		return 0;
+	}
+}
