@@ -1,5 +1,6 @@
 // The host's part (stands in for Unity's player): one run of the game, driven by text commands.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -16,7 +17,6 @@ public class HostSession
 	public static readonly string root = FindRoot();
 	public bool quit { get; private set; }
 
-	static bool started;
 	Vector2 mouse;
 
 	// a fresh start of the player: data folder, engine settings, scenes 0..2, scene 0 loaded
@@ -24,10 +24,7 @@ public class HostSession
 	{
 		Directory.CreateDirectory(_dataDir);
 		Application.persistentDataPath = Path.GetFullPath(_dataDir);
-		Application.dataPath = Path.Combine(root, "Host");
-		if (started)
-			ResetStatics(typeof(Game).Assembly);
-		started = true;
+		ResetStatics();
 		Engine.Reset();
 		Engine.resourcesRoot = root;
 		Engine.layers = new Dictionary<string, int> { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 },
@@ -64,7 +61,7 @@ public class HostSession
 			Idle(1);
 			break;
 		case "click":
-			Button b = Live().Where(g => g.name == a[1]).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null && x.enabled && x.interactable);
+			Button b = Find(a[1]).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null && x.enabled && x.interactable);
 			if (b == null)
 				return "no button " + a[1] + "\n";
 			b.onClick.Invoke();
@@ -80,8 +77,8 @@ public class HostSession
 		case "screen":
 			return Listing();
 		case "where":
-			GameObject o = Live().FirstOrDefault(g => g.name == a[1]);
-			if (o == null)
+			GameObject o = Find(a[1]).FirstOrDefault();
+			if (o == null || Camera.main == null)
 				return "no object " + a[1] + "\n";
 			Vector3 p = Camera.main.WorldToScreenPoint(o.transform.position);
 			return string.Format(CultureInfo.InvariantCulture, "{0} {1:0} {2:0}\n", a[1], p.x, UnityEngine.Screen.height - p.y);
@@ -123,9 +120,10 @@ public class HostSession
 		Idle(3);
 	}
 
+	// one Moved frame per 8 pixels, as a finger moving 240 pixels a second
 	void Drag(Vector2 _from, Vector2 _to)
 	{
-		const int steps = 10;
+		int steps = Mathf.Max(4, (int)(Vector2.Distance(_from, _to) / 8f));
 		Frame(new[] { T(0, _from, Vector2.zero, TouchPhase.Began) }, true, true, false);
 		for (int i = 1; i <= steps; i++)
 			Frame(new[] { T(0, Vector2.Lerp(_from, _to, (float)i / steps), (_to - _from) / steps, TouchPhase.Moved) }, false, true, false);
@@ -140,7 +138,7 @@ public class HostSession
 		Vector2 c = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height) * 0.5f, gap = new Vector2(100f, 0f), step = new Vector2(_d * 0.5f / steps, 0f);
 		Frame(new[] { T(0, c - gap, Vector2.zero, TouchPhase.Began), T(1, c + gap, Vector2.zero, TouchPhase.Began) }, false, false, false);
 		for (int i = 1; i <= steps; i++)
-			Frame(new[] { T(0, c - gap - step * i, -step, TouchPhase.Moved), T(1, c + gap + step * i, step, TouchPhase.Moved) }, false, false, false);
+			Frame(new[] { T(0, c - gap - step * i, Vector2.zero - step, TouchPhase.Moved), T(1, c + gap + step * i, step, TouchPhase.Moved) }, false, false, false);
 		Frame(new[] { T(0, c - gap - step * steps, Vector2.zero, TouchPhase.Ended), T(1, c + gap + step * steps, Vector2.zero, TouchPhase.Ended) }, false, false, false);
 		Idle(3);
 	}
@@ -148,6 +146,21 @@ public class HostSession
 	// ---- output ----
 
 	static IEnumerable<GameObject> Live() { return Engine.objects.Where(g => g.activeInHierarchy); }
+
+	// active objects by name; "box_skunk_0/eq_food" names an ancestor first
+	static IEnumerable<GameObject> Find(string _path)
+	{
+		string[] names = _path.Split('/');
+		return Live().Where(g => g.name == names[names.Length - 1] && Below(g.transform.parent, names, names.Length - 2));
+	}
+
+	static bool Below(Transform _t, string[] _names, int _i)
+	{
+		for (; _i >= 0 && _t != null; _t = _t.parent)
+			if (_t.name == _names[_i])
+				_i--;
+		return _i < 0;
+	}
 
 	// the last frame's IMGUI record, then the active Canvas texts and buttons
 	static string Listing()
@@ -180,18 +193,25 @@ public class HostSession
 		return Directory.GetCurrentDirectory();
 	}
 
-	// a new session in the same process starts as a new process would: the game's static fields back to their first values
-	static void ResetStatics(Assembly _game)
+	// a new session in the same process starts as a new process would: the game's static fields get back the values they had before the first session
+	static List<KeyValuePair<FieldInfo, object>> firstValues;
+
+	static void ResetStatics()
 	{
-		foreach (Type t in _game.GetTypes())
+		if (firstValues == null)
 		{
-			if (t.ContainsGenericParameters || t.IsDefined(typeof(CompilerGeneratedAttribute), false))
-				continue;
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsLiteral && !f.IsInitOnly)
-					f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			if (t.TypeInitializer != null)
-				t.TypeInitializer.Invoke(null, null);
+			firstValues = new List<KeyValuePair<FieldInfo, object>>();
+			foreach (Type t in typeof(Game).Assembly.GetTypes())
+				if (!t.ContainsGenericParameters && !t.IsDefined(typeof(CompilerGeneratedAttribute), false))
+				{
+					RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral && !f.IsInitOnly)
+							firstValues.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+				}
+			return;
 		}
+		foreach (KeyValuePair<FieldInfo, object> v in firstValues)
+			v.Key.SetValue(null, v.Value is Array a ? a.Clone() : v.Value is ICollection c ? Activator.CreateInstance(v.Value.GetType(), c) : v.Value);
 	}
 }

@@ -45,7 +45,7 @@ public static partial class Scenes
 		g.With<ClickRayCast>();
 		GameObject look = Obj("LookAt", g, 0f, 0f, 20f);
 		Add<HeadTracker>(Obj("HeadTracker", g), h => h.lookat = look);
-		Add<BoxInteraction>(Obj("BoxInteraction").With<DragRecognizer>().With<TapRecognizer>(), b => b.cleanSpeed = 1f);
+		Add<BoxInteraction>(Obj("BoxInteraction").With<DragRecognizer>().With<TapRecognizer>(), b => b.cleanSpeed = 2f);
 	}
 
 	// ---- houses: the house object is the map's camera target, its boxes lie 17 units ahead ----
@@ -73,7 +73,7 @@ public static partial class Scenes
 		eq[3].healthBonus = 0.05f;
 		eq[4].wellnessBonus = 0.05f;
 		BoxEquipment bucket = Equip(b, "bucket", BoxEquipmentType.bucket, 2.2f, 0.5f);
-		GameObject clipboard = Obj("clipboard", b, 2.2f, 1f, -2.2f);
+		GameObject clipboard = Obj("clipboard", b, 2.3f, 1f, 0.3f);
 		Collider(clipboard, 0, 0.8f, 1f, 0.2f);
 		GameObject hose = Obj("hose", b, 0f, 1f, -1.5f);
 		WaterHose water = Add<WaterHose>(hose, w => { w.objPosInActive = Obj("hose_off", b, 0f, 4f, -3f); w.particles = Particles("fx_water", hose); });

@@ -65,7 +65,7 @@ public static partial class Scenes
 	// a style with a fixed size, margins and a named background
 	static GUIStyle Style(string _bg, float _w, float _h, int _l = 0, int _t = 0, int _r = 0, int _b = 0)
 	{
-		GUIStyle s = new GUIStyle { name = _bg, fixedWidth = _w, fixedHeight = _h, margin = new RectOffset(_l, _r, _t, _b) };
+		GUIStyle s = new GUIStyle { fixedWidth = _w, fixedHeight = _h, margin = new RectOffset(_l, _r, _t, _b) };
 		s.normal.background = Tex(_bg, (int)_w, (int)_h);
 		return s;
 	}
@@ -84,7 +84,6 @@ public static partial class Scenes
 		Add<GuiScaling>(Obj("GuiScaling"));
 		GameObject g = Obj("Intro");
 		Add<ScreenOverlay>(g, o => { o.fadeTime = 0.5f; o.texture = Tex("overlay_black"); });
-		Add<TapRecognizer>(g);
 		Add<AudioSource>(g).clip = Clip("intro_music", 5f);
 		Add<Intro>(g, i => {
 			i.styleSkip = Style("intro_skip", 200, 60, 0, 0, 20, 20);
@@ -94,6 +93,7 @@ public static partial class Scenes
 				return s;
 			});
 		});
+		Add<TapRecognizer>(g);	// after Intro, whose OnDisable looks it up when the scene is left
 	}
 
 	// ---- scene 2: the park ----

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public class BoxInteraction : MonoBehaviour
 {
@@ -13,6 +14,7 @@ public class BoxInteraction : MonoBehaviour
 	private bool inputDrag;
 	private Animal strokedAnimal;
 	private bool sweeping;
+	private List<LitterPile> sweptPiles = new List<LitterPile>();
 
 	void Awake()
 	{
@@ -36,6 +38,16 @@ public class BoxInteraction : MonoBehaviour
 	// sweeping and washing follow the finger every frame
 	void Update()
 	{
+		// swept piles are reported once all of them have faded out
+		if(sweptPiles.Count > 0 && sweptPiles.TrueForAll(p => !p.GetComponent<Renderer>().enabled))
+		{
+			for(int i = 0; i < sweptPiles.Count; i++)
+			{
+				sweptPiles[i].GetComponentInParent<AnimalBox>().OnLitterRemoved();
+			}
+			sweptPiles.Clear();
+		}
+
 		if(!sweeping || box.cleaned)
 		{
 			return;
@@ -48,7 +60,10 @@ public class BoxInteraction : MonoBehaviour
 		if(pile != null && !pile.fadeOut)
 		{
 			pile.FadeOut();
-			box.OnLitterRemoved();
+			if(pile.fadeOut)
+			{
+				sweptPiles.Add(pile);
+			}
 		}
 
 		if(dirt != null)

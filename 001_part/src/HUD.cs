@@ -96,8 +96,6 @@ public class HUD : MonoBehaviour {
 
 	private void DrawStart() {
 		GUI.DrawTexture(startTitle.rect, locale.title);
-		if(locked)
-			return;
 		if(GUI.Button(startNews.rect, string.Empty, startNews.style))
 			Press(Btn.news, 0);
 		if(GUI.Button(startPlay.rect, string.Empty, startPlay.style))
@@ -195,7 +193,11 @@ public class HUD : MonoBehaviour {
 	private void Press(Btn _id, int _index) {
 		pressed = _id;
 		pressedIndex = _index;
-		FocusManager.RequestFocus(gameObject);
+		// the cross promotion holds the lock on the start screen, so its buttons act at once
+		if(Game.state == Game.GameState.start)
+			OnGetFocus();
+		else
+			FocusManager.RequestFocus(gameObject);
 	}
 
 	public void OnGetFocus() {

@@ -11,22 +11,14 @@ namespace UnityEngine
 		public float floatParameter;
 		public int intParameter;
 		public Object objectReferenceParameter;
-		public float time;
 	}
 
-	public struct AnimatorStateInfo
-	{
-		internal string stateName;
-		public float length { get; internal set; }
-		public float normalizedTime { get; internal set; }
-		public bool IsName(string _name) { return stateName == _name; }
-	}
+	public struct AnimatorStateInfo { }
 
 	public abstract class StateMachineBehaviour : Object
 	{
 		public virtual void OnStateEnter(Animator _animator, AnimatorStateInfo _stateInfo, int _layerIndex) { }
 		public virtual void OnStateExit(Animator _animator, AnimatorStateInfo _stateInfo, int _layerIndex) { }
-		public virtual void OnStateUpdate(Animator _animator, AnimatorStateInfo _stateInfo, int _layerIndex) { }
 	}
 
 	public class Animator : Behaviour
@@ -59,16 +51,10 @@ namespace UnityEngine
 			if (isActiveAndEnabled)
 				CheckTriggers();
 		}
-		public void ResetTrigger(string _name) { triggers.Remove(_name); }
 		public void SetBool(string _name, bool _value) { Set(_name, _value); }
 		public void SetInteger(string _name, int _value) { Set(_name, _value); }
 		public void SetFloat(string _name, float _value) { Set(_name, _value); }
 		public bool GetBool(string _name) { object v; return parameters.TryGetValue(_name, out v) && v is bool b && b; }
-		public int GetInteger(string _name) { object v; return parameters.TryGetValue(_name, out v) && v is int i ? i : 0; }
-		public float GetFloat(string _name) { object v; return parameters.TryGetValue(_name, out v) && v is float f ? f : 0f; }
-
-		public string currentState { get { return current == null ? null : current.state; } }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int _layer) { return Info(current); }
 
 		void Set(string _name, object _value)
 		{
@@ -101,19 +87,13 @@ namespace UnityEngine
 				}
 		}
 
-		AnimatorStateInfo Info(Binding _b)
-		{
-			return new AnimatorStateInfo { stateName = _b == null ? null : _b.state, length = _b == null ? 0 : _b.length,
-				normalizedTime = _b == null || _b.length <= 0 ? 1 : stateTime / _b.length };
-		}
-
 		void Exit()
 		{
 			Binding b = current;
 			current = null;
 			if (b != null)
 				foreach (StateMachineBehaviour s in b.behaviours)
-					s.OnStateExit(this, Info(b), 0);
+					s.OnStateExit(this, new AnimatorStateInfo(), 0);
 		}
 
 		void Enter(Binding _b)
@@ -122,7 +102,7 @@ namespace UnityEngine
 			current = _b;
 			stateTime = 0;
 			foreach (StateMachineBehaviour s in _b.behaviours)
-				s.OnStateEnter(this, Info(_b), 0);
+				s.OnStateEnter(this, new AnimatorStateInfo(), 0);
 		}
 
 		internal override void Advance(float _dt)

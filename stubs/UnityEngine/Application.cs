@@ -27,37 +27,30 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; internal set; }
-		public static float unscaledDeltaTime { get; internal set; }
 		public static float time { get; internal set; }
 		public static float unscaledTime { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static int frameCount { get; internal set; }
+		internal static int frameCount;
 
 		internal static void Advance(float _dt)
 		{
-			deltaTime = unscaledDeltaTime = _dt;
+			deltaTime = _dt;
 			time += _dt;
 			unscaledTime += _dt;
-			realtimeSinceStartup += _dt;
 			frameCount++;
 		}
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0;
+			deltaTime = time = unscaledTime = 0;
 			frameCount = 0;
 		}
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object _message) { Console.Out.WriteLine(_message == null ? "Null" : _message.ToString()); }
-		public static void Log(object _message, Object _context) { Log(_message); }
 		public static void LogWarning(object _message) { Console.Out.WriteLine("Warning: " + _message); }
-		public static void LogWarning(object _message, Object _context) { LogWarning(_message); }
 		public static void LogError(object _message) { Console.Out.WriteLine("Error: " + _message); }
-		public static void LogError(object _message, Object _context) { LogError(_message); }
 	}
 
 	// kept as a JSON table of "i:", "f:" or "s:" prefixed values in <persistentDataPath>/playerprefs.json
@@ -90,13 +83,9 @@ namespace UnityEngine
 
 		public static bool HasKey(string _key) { return table.ContainsKey(_key); }
 		public static int GetInt(string _key, int _default = 0) { string v = Get(_key, "i:"); return v == null ? _default : int.Parse(v, CultureInfo.InvariantCulture); }
-		public static float GetFloat(string _key, float _default = 0f) { string v = Get(_key, "f:"); return v == null ? _default : float.Parse(v, CultureInfo.InvariantCulture); }
 		public static string GetString(string _key, string _default = "") { return Get(_key, "s:") ?? _default; }
 		public static void SetInt(string _key, int _value) { Set(_key, "i:" + _value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string _key, float _value) { Set(_key, "f:" + _value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string _key, string _value) { Set(_key, "s:" + _value); }
-		public static void DeleteKey(string _key) { table.Remove(_key); Save(); }
-		public static void DeleteAll() { table.Clear(); Save(); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
@@ -124,13 +113,9 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		static int level;
 		public static string[] names { get; set; } = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-		public static int GetQualityLevel() { return level; }
-		public static void SetQualityLevel(int _index) { SetQualityLevel(_index, true); }
-		public static void SetQualityLevel(int _index, bool _applyExpensiveChanges)
+		public static void SetQualityLevel(int _index)
 		{
-			level = _index;
 			Debug.Log("QualitySettings.SetQualityLevel: " + _index + " (" + names[_index] + ")");
 		}
 	}
@@ -155,7 +140,6 @@ namespace UnityEngine
 		internal string className;
 		public AndroidJavaObject(string _className, params object[] _args) { className = _className; }
 		public void Dispose() { }
-		public void Call(string _method, params object[] _args) { }
 		public T Call<T>(string _method, params object[] _args)
 		{
 			if (className == "java.util.Locale" && _method == "toString" && typeof(T) == typeof(string))

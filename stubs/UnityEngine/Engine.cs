@@ -283,11 +283,9 @@ namespace UnityEngine
 					Call(mb, "OnDisable");
 				}
 			foreach (Component c in _list)
-				if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed)
+				if (c is MonoBehaviour mb && mb.awoken)
 				{
-					mb.destroyed = true;
 					mb.awoken = false;
-					mb.destroyed = false;
 					Call(mb, "OnDestroy");
 					depths.Remove(mb);
 				}
@@ -347,13 +345,6 @@ namespace UnityEngine
 			if (!c.done)
 				coroutines.Add(c);
 			return c;
-		}
-
-		internal static void StopCoroutines(MonoBehaviour _mb)
-		{
-			foreach (Coroutine c in coroutines)
-				if (c.owner == _mb)
-					c.done = true;
 		}
 
 		static void StepCoroutines()
@@ -443,7 +434,6 @@ namespace UnityEngine
 			GameObject dst = new GameObject(_src.name);
 			_created.Add(dst);
 			dst.layer = _src.layer;
-			dst.tag = _src.tag;
 			dst.active = _src.active;
 			_map[_src] = dst;
 			foreach (Component c in _src.components)

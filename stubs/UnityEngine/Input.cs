@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Input as the host sets it for a frame, Touch, KeyCode
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,23 +11,20 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
 	{
 		static Touch[] touchList = new Touch[0];
-		static bool mouseDown, mouseHeld, mouseUp;
+		static bool mouseDown, mouseUp;
 		static List<KeyCode> keysDown = new List<KeyCode>(), keysHeld = new List<KeyCode>();
 
 		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } set { touchList = value ?? new Touch[0]; } }
 		public static int touchCount { get { return touchList.Length; } }
-		public static Touch GetTouch(int _index) { return touchList[_index]; }
 		public static Vector3 mousePosition { get; set; }
 		public static Vector3 acceleration { get; set; }
-		public static bool multiTouchEnabled { get; set; }
 
-		public static void SetMouseButton(bool _down, bool _held, bool _up) { mouseDown = _down; mouseHeld = _held; mouseUp = _up; }
+		public static void SetMouseButton(bool _down, bool _held, bool _up) { mouseDown = _down; mouseUp = _up; }
 		public static void SetKeys(KeyCode[] _down, KeyCode[] _held)
 		{
 			keysDown = new List<KeyCode>(_down ?? new KeyCode[0]);
@@ -37,7 +33,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			touchList = new Touch[0];
-			mouseDown = mouseHeld = mouseUp = false;
+			mouseDown = mouseUp = false;
 			keysDown.Clear();
 			keysHeld.Clear();
 			mousePosition = Vector3.zero;
@@ -45,7 +41,6 @@ namespace UnityEngine
 		}
 
 		public static bool GetMouseButtonDown(int _button) { return _button == 0 && mouseDown; }
-		public static bool GetMouseButton(int _button) { return _button == 0 && (mouseHeld || mouseDown); }
 		public static bool GetMouseButtonUp(int _button) { return _button == 0 && mouseUp; }
 		public static bool GetKeyDown(KeyCode _key) { return keysDown.Contains(_key); }
 		public static bool GetKey(KeyCode _key) { return keysHeld.Contains(_key) || keysDown.Contains(_key); }

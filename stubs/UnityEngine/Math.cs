@@ -9,14 +9,10 @@ namespace UnityEngine
 		public float x, y;
 		public Vector2(float _x, float _y) { x = _x; y = _y; }
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
-		public static Vector2 one { get { return new Vector2(1, 1); } }
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-		public float sqrMagnitude { get { return x * x + y * y; } }
-		public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
+		public void Normalize() { float m = magnitude; this = m > 1e-5f ? this / m : zero; }
 		public void Set(float _x, float _y) { x = _x; y = _y; }
 		public static float Distance(Vector2 _a, Vector2 _b) { return (_a - _b).magnitude; }
-		public static float Dot(Vector2 _a, Vector2 _b) { return _a.x * _b.x + _a.y * _b.y; }
 		public static Vector2 Lerp(Vector2 _a, Vector2 _b, float _t) { _t = Mathf.Clamp01(_t); return _a + (_b - _a) * _t; }
 		public static Vector2 operator +(Vector2 _a, Vector2 _b) { return new Vector2(_a.x + _b.x, _a.y + _b.y); }
 		public static Vector2 operator -(Vector2 _a, Vector2 _b) { return new Vector2(_a.x - _b.x, _a.y - _b.y); }
@@ -24,7 +20,7 @@ namespace UnityEngine
 		public static Vector2 operator *(Vector2 _a, float _d) { return new Vector2(_a.x * _d, _a.y * _d); }
 		public static Vector2 operator *(float _d, Vector2 _a) { return new Vector2(_a.x * _d, _a.y * _d); }
 		public static Vector2 operator /(Vector2 _a, float _d) { return new Vector2(_a.x / _d, _a.y / _d); }
-		public static bool operator ==(Vector2 _a, Vector2 _b) { return (_a - _b).sqrMagnitude < 1e-10f; }
+		public static bool operator ==(Vector2 _a, Vector2 _b) { return (_a - _b).magnitude < 1e-5f; }
 		public static bool operator !=(Vector2 _a, Vector2 _b) { return !(_a == _b); }
 		public static implicit operator Vector3(Vector2 _v) { return new Vector3(_v.x, _v.y, 0); }
 		public static implicit operator Vector2(Vector3 _v) { return new Vector2(_v.x, _v.y); }
@@ -42,11 +38,8 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-		public static Vector3 down { get { return new Vector3(0, -1, 0); } }
 		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
-		public static Vector3 left { get { return new Vector3(-1, 0, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-		public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 		public float this[int _i]
 		{
 			get { return _i == 0 ? x : _i == 1 ? y : z; }
@@ -55,22 +48,13 @@ namespace UnityEngine
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-		public void Normalize() { this = normalized; }
-		public void Set(float _x, float _y, float _z) { x = _x; y = _y; z = _z; }
 		public static float Distance(Vector3 _a, Vector3 _b) { return (_a - _b).magnitude; }
-		public static float Dot(Vector3 _a, Vector3 _b) { return _a.x * _b.x + _a.y * _b.y + _a.z * _b.z; }
 		public static Vector3 Cross(Vector3 _a, Vector3 _b)
 		{
 			return new Vector3(_a.y * _b.z - _a.z * _b.y, _a.z * _b.x - _a.x * _b.z, _a.x * _b.y - _a.y * _b.x);
 		}
 		public static Vector3 Scale(Vector3 _a, Vector3 _b) { return new Vector3(_a.x * _b.x, _a.y * _b.y, _a.z * _b.z); }
 		public static Vector3 Lerp(Vector3 _a, Vector3 _b, float _t) { _t = Mathf.Clamp01(_t); return _a + (_b - _a) * _t; }
-		public static Vector3 MoveTowards(Vector3 _current, Vector3 _target, float _maxDelta)
-		{
-			Vector3 d = _target - _current;
-			float m = d.magnitude;
-			return m <= _maxDelta || m == 0 ? _target : _current + d / m * _maxDelta;
-		}
 		public static Vector3 operator +(Vector3 _a, Vector3 _b) { return new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z); }
 		public static Vector3 operator -(Vector3 _a, Vector3 _b) { return new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z); }
 		public static Vector3 operator -(Vector3 _a) { return new Vector3(-_a.x, -_a.y, -_a.z); }
@@ -82,13 +66,6 @@ namespace UnityEngine
 		public override bool Equals(object _o) { return _o is Vector3 v && x == v.x && y == v.y && z == v.z; }
 		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2; }
 		public override string ToString() { return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")"; }
-	}
-
-	[Serializable]
-	public struct Vector4
-	{
-		public float x, y, z, w;
-		public Vector4(float _x, float _y, float _z, float _w) { x = _x; y = _y; z = _z; w = _w; }
 	}
 
 	[Serializable]
@@ -109,14 +86,10 @@ namespace UnityEngine
 		public static Vector3 operator *(Quaternion _q, Vector3 _v)
 		{
 			Vector3 u = new Vector3(_q.x, _q.y, _q.z);
-			Vector3 t = 2f * Vector3.Cross(u, _v);
-			return _v + _q.w * t + Vector3.Cross(u, t);
+			Vector3 t = Vector3.Cross(u, _v) * 2f;
+			return _v + t * _q.w + Vector3.Cross(u, t);
 		}
-		public static bool operator ==(Quaternion _a, Quaternion _b) { return Math.Abs(Dot(_a, _b)) > 0.999999f; }
-		public static bool operator !=(Quaternion _a, Quaternion _b) { return !(_a == _b); }
-		public override bool Equals(object _o) { return _o is Quaternion q && this == q; }
-		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode() ^ w.GetHashCode(); }
-		public static float Dot(Quaternion _a, Quaternion _b) { return _a.x * _b.x + _a.y * _b.y + _a.z * _b.z + _a.w * _b.w; }
+		static float Dot(Quaternion _a, Quaternion _b) { return _a.x * _b.x + _a.y * _b.y + _a.z * _b.z + _a.w * _b.w; }
 		public static Quaternion Inverse(Quaternion _q) { return new Quaternion(-_q.x, -_q.y, -_q.z, _q.w); }
 
 		public static Quaternion AngleAxis(float _angle, Vector3 _axis)
@@ -153,9 +126,8 @@ namespace UnityEngine
 			}
 			set { this = Euler(value); }
 		}
-		static float Deg(float _rad) { float d = _rad * Mathf.Rad2Deg % 360f; return d < 0 ? d + 360f : d; }
+		static float Deg(float _rad) { float d = _rad * Mathf.Rad2Deg % 360f; return d < 0 ? d + 360f : d + 0f; }
 
-		public static Quaternion LookRotation(Vector3 _forward) { return LookRotation(_forward, Vector3.up); }
 		public static Quaternion LookRotation(Vector3 _forward, Vector3 _up)
 		{
 			Vector3 f = _forward.normalized;
@@ -202,13 +174,6 @@ namespace UnityEngine
 				_b = new Quaternion(-_b.x, -_b.y, -_b.z, -_b.w);
 			return Normalize(new Quaternion(_a.x + (_b.x - _a.x) * _t, _a.y + (_b.y - _a.y) * _t, _a.z + (_b.z - _a.z) * _t, _a.w + (_b.w - _a.w) * _t));
 		}
-		public static Quaternion Slerp(Quaternion _a, Quaternion _b, float _t)
-		{
-			System.Numerics.Quaternion q = System.Numerics.Quaternion.Slerp(new System.Numerics.Quaternion(_a.x, _a.y, _a.z, _a.w),
-				new System.Numerics.Quaternion(_b.x, _b.y, _b.z, _b.w), Mathf.Clamp01(_t));
-			return new Quaternion(q.X, q.Y, q.Z, q.W);
-		}
-		public override string ToString() { return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ", " + w.ToString("F1") + ")"; }
 	}
 
 	public struct Matrix4x4
@@ -225,35 +190,9 @@ namespace UnityEngine
 		}
 		public Vector3 MultiplyPoint(Vector3 _p)
 		{
-			float w = m30 * _p.x + m31 * _p.y + m32 * _p.z + m33;
-			return new Vector3(m00 * _p.x + m01 * _p.y + m02 * _p.z + m03, m10 * _p.x + m11 * _p.y + m12 * _p.z + m13,
-				m20 * _p.x + m21 * _p.y + m22 * _p.z + m23) / w;
-		}
-		public Vector3 MultiplyPoint3x4(Vector3 _p)
-		{
 			return new Vector3(m00 * _p.x + m01 * _p.y + m02 * _p.z + m03, m10 * _p.x + m11 * _p.y + m12 * _p.z + m13,
 				m20 * _p.x + m21 * _p.y + m22 * _p.z + m23);
 		}
-		public Vector3 MultiplyVector(Vector3 _v)
-		{
-			return new Vector3(m00 * _v.x + m01 * _v.y + m02 * _v.z, m10 * _v.x + m11 * _v.y + m12 * _v.z, m20 * _v.x + m21 * _v.y + m22 * _v.z);
-		}
-		// System.Numerics keeps the transpose (row vectors)
-		System.Numerics.Matrix4x4 ToNumerics()
-		{
-			return new System.Numerics.Matrix4x4(m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33);
-		}
-		static Matrix4x4 FromNumerics(System.Numerics.Matrix4x4 _m)
-		{
-			return new Matrix4x4 {
-				m00 = _m.M11, m10 = _m.M12, m20 = _m.M13, m30 = _m.M14, m01 = _m.M21, m11 = _m.M22, m21 = _m.M23, m31 = _m.M24,
-				m02 = _m.M31, m12 = _m.M32, m22 = _m.M33, m32 = _m.M34, m03 = _m.M41, m13 = _m.M42, m23 = _m.M43, m33 = _m.M44 };
-		}
-		public Matrix4x4 inverse
-		{
-			get { System.Numerics.Matrix4x4 r; System.Numerics.Matrix4x4.Invert(ToNumerics(), out r); return FromNumerics(r); }
-		}
-		public static Matrix4x4 operator *(Matrix4x4 _a, Matrix4x4 _b) { return FromNumerics(_b.ToNumerics() * _a.ToNumerics()); }
 	}
 
 	public static class Mathf
@@ -262,9 +201,7 @@ namespace UnityEngine
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float Epsilon = float.Epsilon;
 		public static float Abs(float _f) { return Math.Abs(_f); }
-		public static int Abs(int _i) { return Math.Abs(_i); }
 		public static float Sin(float _f) { return (float)Math.Sin(_f); }
 		public static float Cos(float _f) { return (float)Math.Cos(_f); }
 		public static float Tan(float _f) { return (float)Math.Tan(_f); }
@@ -273,26 +210,13 @@ namespace UnityEngine
 		public static float Sqrt(float _f) { return (float)Math.Sqrt(_f); }
 		public static float Pow(float _f, float _p) { return (float)Math.Pow(_f, _p); }
 		public static float Ceil(float _f) { return (float)Math.Ceiling(_f); }
-		public static int CeilToInt(float _f) { return (int)Math.Ceiling(_f); }
-		public static float Floor(float _f) { return (float)Math.Floor(_f); }
-		public static int FloorToInt(float _f) { return (int)Math.Floor(_f); }
 		public static float Round(float _f) { return (float)Math.Round(_f); }
 		public static int RoundToInt(float _f) { return (int)Math.Round(_f); }
-		public static float Sign(float _f) { return _f >= 0 ? 1f : -1f; }
 		public static float Max(float _a, float _b) { return _a > _b ? _a : _b; }
 		public static int Max(int _a, int _b) { return _a > _b ? _a : _b; }
-		public static float Min(float _a, float _b) { return _a < _b ? _a : _b; }
-		public static int Min(int _a, int _b) { return _a < _b ? _a : _b; }
 		public static float Clamp(float _v, float _min, float _max) { return _v < _min ? _min : _v > _max ? _max : _v; }
-		public static int Clamp(int _v, int _min, int _max) { return _v < _min ? _min : _v > _max ? _max : _v; }
 		public static float Clamp01(float _v) { return Clamp(_v, 0f, 1f); }
 		public static float Lerp(float _a, float _b, float _t) { return _a + (_b - _a) * Clamp01(_t); }
-		public static float InverseLerp(float _a, float _b, float _v) { return _a != _b ? Clamp01((_v - _a) / (_b - _a)) : 0f; }
-		public static float MoveTowards(float _current, float _target, float _maxDelta)
-		{
-			return Math.Abs(_target - _current) <= _maxDelta ? _target : _current + Sign(_target - _current) * _maxDelta;
-		}
-		public static bool Approximately(float _a, float _b) { return Math.Abs(_b - _a) < Math.Max(1e-6f * Math.Max(Math.Abs(_a), Math.Abs(_b)), 1e-5f); }
 	}
 
 	public static class Random
@@ -300,7 +224,6 @@ namespace UnityEngine
 		internal static System.Random rnd = new System.Random();
 		public static int Range(int _min, int _max) { return _max <= _min ? _min : rnd.Next(_min, _max); }
 		public static float Range(float _min, float _max) { return _min + (float)rnd.NextDouble() * (_max - _min); }
-		public static float value { get { return (float)rnd.NextDouble(); } }
 	}
 
 	[Serializable]
@@ -310,22 +233,14 @@ namespace UnityEngine
 		public Rect(float _x, float _y, float _width, float _height) { x = _x; y = _y; width = _width; height = _height; }
 		public Rect(Rect _source) { this = _source; }
 		public void Set(float _x, float _y, float _width, float _height) { x = _x; y = _y; width = _width; height = _height; }
-		public Rect(Vector2 _position, Vector2 _size) { x = _position.x; y = _position.y; width = _size.x; height = _size.y; }
-		public float xMin { get { return x; } set { width += x - value; x = value; } }
-		public float yMin { get { return y; } set { height += y - value; y = value; } }
-		public float xMax { get { return x + width; } set { width = value - x; } }
-		public float yMax { get { return y + height; } set { height = value - y; } }
-		public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } set { x = value.x - width / 2; y = value.y - height / 2; } }
-		public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
-		public Vector2 size { get { return new Vector2(width, height); } set { width = value.x; height = value.y; } }
+		public float xMin { get { return x; } }
+		public float yMin { get { return y; } }
+		public float xMax { get { return x + width; } }
+		public float yMax { get { return y + height; } }
+		public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
 		public static Rect MinMaxRect(float _xmin, float _ymin, float _xmax, float _ymax) { return new Rect(_xmin, _ymin, _xmax - _xmin, _ymax - _ymin); }
 		public bool Contains(Vector2 _p) { return _p.x >= xMin && _p.x < xMax && _p.y >= yMin && _p.y < yMax; }
 		public bool Contains(Vector3 _p) { return Contains((Vector2)_p); }
-		public static bool operator ==(Rect _a, Rect _b) { return _a.x == _b.x && _a.y == _b.y && _a.width == _b.width && _a.height == _b.height; }
-		public static bool operator !=(Rect _a, Rect _b) { return !(_a == _b); }
-		public override bool Equals(object _o) { return _o is Rect r && this == r; }
-		public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ width.GetHashCode() ^ height.GetHashCode(); }
-		public override string ToString() { return "(x:" + x.ToString("F2") + ", y:" + y.ToString("F2") + ", width:" + width.ToString("F2") + ", height:" + height.ToString("F2") + ")"; }
 	}
 
 	[Serializable]
@@ -334,8 +249,6 @@ namespace UnityEngine
 		public int left, right, top, bottom;
 		public RectOffset() { }
 		public RectOffset(int _left, int _right, int _top, int _bottom) { left = _left; right = _right; top = _top; bottom = _bottom; }
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
 	}
 
 	[Serializable]
@@ -343,23 +256,8 @@ namespace UnityEngine
 	{
 		public float r, g, b, a;
 		public Color(float _r, float _g, float _b, float _a) { r = _r; g = _g; b = _b; a = _a; }
-		public Color(float _r, float _g, float _b) { r = _r; g = _g; b = _b; a = 1f; }
 		public static Color white { get { return new Color(1, 1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0, 1); } }
 		public static Color red { get { return new Color(1, 0, 0, 1); } }
-		public static Color green { get { return new Color(0, 1, 0, 1); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
-		public static Color Lerp(Color _a, Color _b, float _t)
-		{
-			_t = Mathf.Clamp01(_t);
-			return new Color(_a.r + (_b.r - _a.r) * _t, _a.g + (_b.g - _a.g) * _t, _a.b + (_b.b - _a.b) * _t, _a.a + (_b.a - _a.a) * _t);
-		}
-		public static Color operator *(Color _a, float _f) { return new Color(_a.r * _f, _a.g * _f, _a.b * _f, _a.a * _f); }
-		public static Color operator *(Color _a, Color _b) { return new Color(_a.r * _b.r, _a.g * _b.g, _a.b * _b.b, _a.a * _b.a); }
-		public static bool operator ==(Color _a, Color _b) { return _a.r == _b.r && _a.g == _b.g && _a.b == _b.b && _a.a == _b.a; }
-		public static bool operator !=(Color _a, Color _b) { return !(_a == _b); }
-		public override bool Equals(object _o) { return _o is Color c && this == c; }
-		public override int GetHashCode() { return r.GetHashCode() ^ g.GetHashCode() ^ b.GetHashCode() ^ a.GetHashCode(); }
-		public override string ToString() { return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")"; }
 	}
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public bool loop;
 		public bool playOnAwake = true;
 		public float volume = 1f;
-		public float pitch = 1f;
 		[NonSerialized] bool playing;
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = clip != null; }
@@ -55,7 +54,6 @@ namespace UnityEngine
 		public bool IsAlive() { return playing; }
 		public void Play() { playing = true; playTime = 0; }
 		public void Stop() { playing = false; }
-		public void Clear() { }
 		internal override void Activated() { if (playOnAwake) Play(); }
 
 		internal override void Advance(float _dt)
@@ -109,8 +107,7 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width, height;
 	}
 
 	public class Texture2D : Texture
@@ -118,7 +115,6 @@ namespace UnityEngine
 		public Texture2D(int _width, int _height) { width = _width; height = _height; }
 		public Texture2D(int _width, int _height, TextureFormat _format, bool _mipmap) : this(_width, _height) { }
 		public void ReadPixels(Rect _source, int _destX, int _destY) { }
-		public void Apply() { }
 
 		// a blank (black) picture of the texture's size
 		public byte[] EncodeToPNG()
@@ -171,7 +167,6 @@ namespace UnityEngine
 	{
 		public static RenderTexture active;
 		public RenderTexture(int _width, int _height, int _depth) { width = _width; height = _height; }
-		public bool Create() { return true; }
 		public void Release() { }
 	}
 
@@ -183,7 +178,6 @@ namespace UnityEngine
 	public class Font : Object
 	{
 		public Material material = new Material();
-		public Font() { }
 		public Font(string _name) { name = _name; }
 		public void RequestCharactersInTexture(string _characters) { }
 	}

@@ -27,8 +27,6 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static void Destroy(Object _obj) { Engine.DestroyLater(_obj); }
-		public static void Destroy(Object _obj, float _delay) { Engine.DestroyLater(_obj); }
-		public static void DestroyImmediate(Object _obj) { Engine.DestroyNow(_obj); }
 		public static void DontDestroyOnLoad(Object _obj)
 		{
 			GameObject go = _obj as GameObject ?? (_obj as Component)?.gameObject;
@@ -38,14 +36,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object _original) { return Engine.Clone(_original); }
 		public static T Instantiate<T>(T _original) where T : Object { return (T)Engine.Clone(_original); }
-		public static Object Instantiate(Object _original, Vector3 _position, Quaternion _rotation)
-		{
-			Object o = Engine.Clone(_original);
-			Transform t = o is GameObject g ? g.transform : ((Component)o).transform;
-			t.position = _position;
-			t.rotation = _rotation;
-			return o;
-		}
 
 		public static Object FindObjectOfType(Type _type)
 		{
@@ -56,7 +46,6 @@ namespace UnityEngine
 							return c;
 			return null;
 		}
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -68,7 +57,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool active = true;
 		Transform trans;
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string _name)
@@ -99,9 +87,8 @@ namespace UnityEngine
 		public Component AddComponent(Type _type)
 		{
 			foreach (RequireComponent r in _type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (rt != null && GetComponent(rt) == null)
-						AddComponent(rt);
+				if (GetComponent(r.m_Type0) == null)
+					AddComponent(r.m_Type0);
 			Component c = (Component)Activator.CreateInstance(_type, true);
 			c.gameObject = this;
 			if (c is Transform t)
@@ -134,14 +121,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public T[] GetComponents<T>()
-		{
-			List<T> l = new List<T>();
-			foreach (Component c in components)
-				if (c is T t && !c.destroyed)
-					l.Add(t);
-			return l.ToArray();
-		}
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = trans; t != null; t = t.parent)
@@ -153,21 +132,7 @@ namespace UnityEngine
 				}
 			return default(T);
 		}
-		public T GetComponentInChildren<T>()
-		{
-			Component c = GetComponent(typeof(T));
-			if (c != null)
-				return (T)(object)c;
-			foreach (Transform ch in trans.children)
-			{
-				T r = ch.gameObject.GetComponentInChildren<T>();
-				if (r != null)
-					return r;
-			}
-			return default(T);
-		}
 
-		public void SendMessage(string _method) { SendMessage(_method, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string _method, object _value) { SendMessage(_method, _value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string _method, SendMessageOptions _options) { SendMessage(_method, null, _options); }
 		public void SendMessage(string _method, object _value, SendMessageOptions _options)
@@ -195,18 +160,12 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } internal set { go = value; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } }
 
 		public Component GetComponent(Type _type) { return go.GetComponent(_type); }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		internal virtual void Advance(float _dt) { }
 		internal virtual void Activated() { }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
-		public void SendMessage(string _method) { go.SendMessage(_method); }
-		public void SendMessage(string _method, object _value) { go.SendMessage(_method, _value); }
-		public void SendMessage(string _method, object _value, SendMessageOptions _options) { go.SendMessage(_method, _value, _options); }
 	}
 
 	public class Behaviour : Component
@@ -233,8 +192,6 @@ namespace UnityEngine
 		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator _routine) { return Engine.StartCoroutine(this, _routine); }
-		public void StopCoroutine(Coroutine _routine) { if (_routine != null) _routine.done = true; }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 		public static void print(object _message) { Debug.Log(_message); }
 	}
 
@@ -244,7 +201,6 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float _seconds) { seconds = _seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
@@ -258,13 +214,10 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type _type) { m_Type0 = _type; }
-		public RequireComponent(Type _type, Type _type2) { m_Type0 = _type; m_Type1 = _type2; }
-		public RequireComponent(Type _type, Type _type2, Type _type3) { m_Type0 = _type; m_Type1 = _type2; m_Type2 = _type3; }
 	}
 	public class HideInInspector : Attribute { }
-	public class SerializeField : Attribute { }
 	public class TextAreaAttribute : Attribute
 	{
 		public TextAreaAttribute() { }

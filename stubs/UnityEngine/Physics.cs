@@ -6,8 +6,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public RenderTexture targetTexture;
 		float aspectSet;
 
@@ -30,7 +28,6 @@ namespace UnityEngine
 			get { return aspectSet > 0 ? aspectSet : (float)Screen.width / Screen.height; }
 			set { aspectSet = value; }
 		}
-		public void ResetAspect() { aspectSet = 0; }
 		public void Render() { }
 
 		public Ray ScreenPointToRay(Vector3 _position)
@@ -38,7 +35,7 @@ namespace UnityEngine
 			float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			Vector3 d = new Vector3((_position.x / Screen.width * 2f - 1f) * t * aspect, (_position.y / Screen.height * 2f - 1f) * t, 1f);
 			Quaternion rot = transform.rotation;
-			return new Ray(transform.position + rot * (d * nearClipPlane), rot * d);
+			return new Ray(transform.position + rot * (d * 0.3f), rot * d);
 		}
 		public Vector3 WorldToScreenPoint(Vector3 _position)
 		{
@@ -52,8 +49,8 @@ namespace UnityEngine
 	{
 		Vector3 orig, dir;
 		public Ray(Vector3 _origin, Vector3 _direction) { orig = _origin; dir = _direction.normalized; }
-		public Vector3 origin { get { return orig; } set { orig = value; } }
-		public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
+		public Vector3 origin { get { return orig; } }
+		public Vector3 direction { get { return dir; } }
 		public Vector3 GetPoint(float _distance) { return orig + dir * _distance; }
 	}
 
@@ -62,13 +59,11 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 point;
 		public float distance;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		public bool Raycast(Ray _ray, out RaycastHit _hit, float _maxDistance)
 		{
 			_hit = default(RaycastHit);
@@ -118,9 +113,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		public const int DefaultRaycastLayers = ~4;
-		public static bool Raycast(Ray _ray, out RaycastHit _hit) { return Raycast(_ray, out _hit, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray _ray, out RaycastHit _hit, float _maxDistance) { return Raycast(_ray, out _hit, _maxDistance, DefaultRaycastLayers); }
 		public static bool Raycast(Ray _ray, out RaycastHit _hit, float _maxDistance, int _layerMask)
 		{
 			_hit = default(RaycastHit);
@@ -145,9 +137,6 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		public int value;
-		public static implicit operator int(LayerMask _mask) { return _mask.value; }
-		public static implicit operator LayerMask(int _value) { return new LayerMask { value = _value }; }
 		public static int NameToLayer(string _name)
 		{
 			int l;

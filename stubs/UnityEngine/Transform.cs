@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine: Transform hierarchy and RectTransform
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public enum Space { World, Self }
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[System.NonSerialized] internal Transform parentT;
 		[System.NonSerialized] internal List<Transform> children = new List<Transform>();
@@ -16,17 +15,6 @@ namespace UnityEngine
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 		public Transform root { get { return parentT == null ? this : parentT.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int _index) { return children[_index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
-
-		public Transform Find(string _name)
-		{
-			foreach (Transform t in children)
-				if (t.name == _name)
-					return t;
-			return null;
-		}
 
 		public void SetParent(Transform _parent) { SetParent(_parent, true); }
 		public void SetParent(Transform _parent, bool _worldPositionStays)
@@ -65,10 +53,6 @@ namespace UnityEngine
 			get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 _point)
 		{
@@ -81,8 +65,6 @@ namespace UnityEngine
 			p = Quaternion.Inverse(localRotation) * (p - localPosition);
 			return new Vector3(p.x / localScale.x, p.y / localScale.y, p.z / localScale.z);
 		}
-		public Vector3 TransformDirection(Vector3 _direction) { return rotation * _direction; }
-		public Vector3 InverseTransformDirection(Vector3 _direction) { return Quaternion.Inverse(rotation) * _direction; }
 
 		public void Rotate(Vector3 _eulers, Space _relativeTo = Space.Self)
 		{
@@ -91,19 +73,9 @@ namespace UnityEngine
 			else
 				rotation = Quaternion.Euler(_eulers) * rotation;
 		}
-		public void Rotate(float _x, float _y, float _z, Space _relativeTo = Space.Self) { Rotate(new Vector3(_x, _y, _z), _relativeTo); }
-		public void Translate(Vector3 _translation, Space _relativeTo = Space.Self)
-		{
-			position += _relativeTo == Space.Self ? rotation * _translation : _translation;
-		}
 		public void LookAt(Transform _target) { LookAt(_target.position, Vector3.up); }
-		public void LookAt(Vector3 _target) { LookAt(_target, Vector3.up); }
 		public void LookAt(Vector3 _target, Vector3 _up) { rotation = Quaternion.LookRotation(_target - position, _up); }
 	}
 
-	public class RectTransform : Transform
-	{
-		public Vector2 anchoredPosition, sizeDelta, anchorMin, anchorMax, pivot;
-		public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
-	}
+	public class RectTransform : Transform { }
 }

@@ -19,8 +19,6 @@ namespace UnityEngine.Events
 	{
 		internal List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction _call) { calls.Add(_call); }
-		public void RemoveListener(UnityAction _call) { calls.Remove(_call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke()
 		{
 			foreach (UnityAction a in calls.ToArray())
@@ -31,30 +29,20 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.UI
 {
-	public class Graphic : Behaviour
-	{
-		public Color color = Color.white;
-	}
-
-	public class Text : Graphic
+	public class Text : Behaviour
 	{
 		public string text = "";
 		public Font font;
-		public int fontSize = 14;
 	}
 
-	public class Image : Graphic
+	public class Image : Behaviour
 	{
 		public Sprite sprite;
 	}
 
-	public class Selectable : Behaviour
+	public class Button : Behaviour
 	{
 		public bool interactable = true;
-	}
-
-	public class Button : Selectable
-	{
 		public UnityEvent onClick = new UnityEvent();
 	}
 }
