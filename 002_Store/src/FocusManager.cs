@@ -11,8 +11,8 @@ public enum FocusPriority
 }
 
 
-// Decides which object may act on an input: of the requests of a frame the highest priority wins
-// and is sent OnGetFocus in LateUpdate, if nobody holds the focus.
+// Decides which object may act on an input: of the requests of a frame, its OnGUI included, the
+// highest priority wins and is sent OnGetFocus in the next LateUpdate, if nobody holds the focus.
 public class FocusManager : MonoBehaviour
 {
 	public static bool locked { get; protected set; }
@@ -21,6 +21,7 @@ public class FocusManager : MonoBehaviour
 	private static FocusPriority holderPriority;
 	private static GameObject request;
 	private static FocusPriority requestPriority;
+	private static int requestFrame;
 	
 	
 	private void Awake ()
@@ -32,6 +33,8 @@ public class FocusManager : MonoBehaviour
 	
 	private void LateUpdate ()
 	{
+		if (requestFrame == Time.frameCount) return;
+		
 		GameObject winner = request;
 		request = null;
 		
@@ -54,6 +57,7 @@ public class FocusManager : MonoBehaviour
 		if (locked || (request != null && _priority <= requestPriority)) return;
 		
 		request = _obj;
+		requestFrame = Time.frameCount;
 		requestPriority = _priority;
 	}
 	

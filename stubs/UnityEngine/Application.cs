@@ -30,7 +30,7 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		internal static int frameCount;
+		public static int frameCount { get; internal set; }
 
 		internal static void Advance(float _dt)
 		{

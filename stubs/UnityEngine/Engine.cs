@@ -31,6 +31,7 @@ namespace UnityEngine
 
 		public static void RegisterScene(int _index, Action _builder) { scenes[_index] = _builder; }
 		public static void MakeTemplate(GameObject _obj) { _obj.template = true; }
+		public static void Seed(int _seed) { Random.rnd = new System.Random(_seed); }
 
 		public static void Reset()
 		{
