@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// the HUD's own parts: start screen, play buttons, popups and their queue, as the host shows them
+public class HudTests
+{
+	// runs a call of the game's code between frames, its log kept with the run's
+	static void Call(Play _p, Action _a)
+	{
+		TextWriter old = Console.Out;
+		StringWriter w = new StringWriter();
+		Console.SetOut(w);
+		try { _a(); }
+		finally { Console.SetOut(old); }
+		_p.log += w.ToString();
+	}
+
+	static void Tap(Play _p, string _gui) { _p.Run("tap " + _p.Gui(_gui), "wait 1"); }
+
+	static string At(Vector2 _v) { return (int)_v.x + " " + (int)_v.y; }
+
+	// in play with the tutorial over, the welcome popup closed
+	static Play Free()
+	{
+		Play p = new Play().ToPlay();
+		Call(p, () => Tutorial.SetState(7));
+		Tap(p, "hud_tutor_close");
+		return p;
+	}
+
+	[Fact]
+	public void StartScreenOpensTheNewsAndPlayStartsTheGame()
+	{
+		Play p = new Play();
+		p.Run("wait 8");
+		Assert.Contains("DrawTexture 212 60 600 200 title_en", p.Run("screen"));
+		Assert.Contains("Button btnStoreStart", p.Run("screen"));
+		Assert.Contains("OpenURL: http://news.example.com/en", p.Run("tap " + p.Gui("news_en")));
+		p.Run("tap " + p.Gui("hud_start_play"), "wait 2");
+		Assert.Equal(Game.GameState.ingame, Game.state);
+		Assert.Contains("CrossPromoWrapper: Show False", p.log);
+		string s = p.Run("screen");
+		Assert.DoesNotContain("btnStoreStart", s);
+		Assert.Contains("Welcome to the rescue park!", s);
+	}
+
+	[Fact]
+	public void ButtonsHiddenByTheTutorialOrTheCrossPromotionDoNothing()
+	{
+		Play p = new Play().ToPlay();
+		Tap(p, "hud_tutor_close");
+		Tap(p, "hud_tutor_close");
+		Assert.Equal(1, Tutorial.actState);
+		string s = p.Run("screen");
+		Assert.Contains("Day 1", s);
+		Assert.DoesNotContain("hud_btn_shop", s);
+		Assert.DoesNotContain("hud_btn_back", s);
+		p.Run("tap " + At(HUD.GetButtonCenter(TutorialTarget.btnShop)), "wait 1");
+		Assert.False(HUD.IsPopupActive());
+		Assert.Equal(CamState.box, CamControl.state);
+
+		Call(p, () => Tutorial.SetState(7));
+		p.Run("wait 1");
+		Assert.Contains("hud_btn_shop", p.Run("screen"));
+		Call(p, () => CrossPromoWrapper.Show(true));
+		p.Run("wait 1");
+		Assert.DoesNotContain("hud_btn_shop", p.Run("screen"));
+		p.Run("tap " + At(HUD.GetButtonCenter(TutorialTarget.btnShop)), "wait 1");
+		Assert.False(HUD.IsPopupActive());
+		Call(p, () => CrossPromoWrapper.Show(false));
+		p.Run("wait 1");
+		Tap(p, "hud_btn_shop");
+		Assert.Contains("Deco shop", p.Run("screen"));
+	}
+
+	// the map button lies over the locked skunk house's box: the tap opens the map only
+	[Fact]
+	public void ATapOnAButtonOverAHouseReachesOnlyTheButton()
+	{
+		Play p = Free();
+		Tap(p, "hud_btn_back");
+		Assert.Equal(CamState.free, CamControl.state);
+		Vector2 map = HUD.GetButtonCenter(TutorialTarget.btnMap);
+		Assert.Equal("box_skunk_0", ClickRayCast.GetObjectUnderPoint((int)map.x, Screen.height - (int)map.y).name);
+		p.Run("tap " + At(map), "wait 1");
+		Assert.Contains("Park map", p.Run("screen"));
+		Assert.False(HUD.IsStoreVisible());
+		Assert.Equal(CamState.free, CamControl.state);
+		Tap(p, "Skunks");
+		Assert.True(HUD.IsStoreVisible());
+		Assert.False(HUD.IsPopupActive());
+		Assert.Contains("Action: closeMap", p.log);
+	}
+
+	[Fact]
+	public void AQueuedPopupFollowsAndTheClockoutPaysOnClosing()
+	{
+		Play p = Free();
+		Assert.DoesNotContain("hud_btn_clockout", p.Run("screen"));
+		Call(p, () => DayManager.SetEvening());
+		p.Run("wait 1");
+		Tap(p, "hud_btn_clockout");
+		Assert.Contains("Some animals still need food.", p.Run("screen"));
+		Call(p, () => { HUD.ShowPopup(PopupType.clockout); HUD.ShowPopup(PopupType.store); });
+		Assert.Contains("Error: HUD: no popup for store", p.log);
+		Tap(p, "hud_tutor_close");
+		Assert.Contains("Day finished", p.Run("screen"));
+		int coins = Store.IngameStore.coins;
+		Tap(p, "hud_close");
+		Assert.Equal(coins + ParkManager.instance.moneyPerDay, Store.IngameStore.coins);
+		Assert.Equal(2, DayManager.numDays);
+		Assert.False(HUD.IsPopupActive());
+	}
+}
