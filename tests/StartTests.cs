@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -13,5 +14,23 @@ public class StartTests
 		Assert.DoesNotContain("Exception", p.log);
 		p.Gui("title_en");
 		p.Gui("hud_start_play");
+	}
+
+	[Fact]
+	public void IntroSkipsOnTapFromTheSecondStart()
+	{
+		Play p = new Play();
+		p.Run("wait 0.5");
+		p.Gui("overlay_black");
+		p.Run("wait 1.5");
+		Assert.DoesNotContain(Engine.guiRecord, g => g.text == "overlay_black" || g.text == "intro_skip");
+		Assert.DoesNotContain("Intro: Load()", p.Run("tap 800 700", "wait 1"));
+		Assert.Contains("Intro: LoadLevel(2)", p.Run("wait 5"));
+
+		p = new Play(p.dataDir);
+		p.Run("wait 2");
+		string log = p.Run("tap " + p.Gui("intro_skip"), "wait 0.2");
+		p.Gui("overlay_black");
+		Assert.Contains("Intro: LoadLevel(2)", log + p.Run("wait 0.8"));
 	}
 }

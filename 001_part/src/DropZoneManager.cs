@@ -77,8 +77,8 @@ public class DropZoneManager : MonoBehaviour {
 		float sin = Mathf.Sin(Mathf.Deg2Rad * _info.rotation);
 		float cos = Mathf.Cos(Mathf.Deg2Rad * _info.rotation);
 		float localX = pos.x;
-		pos.x = pos.x * cos - pos.z * sin + _info.position.x;
-		pos.z = pos.z * cos + localX * sin + _info.position.z;
+		pos.x = pos.x * cos + pos.z * sin + _info.position.x;
+		pos.z = pos.z * cos - localX * sin + _info.position.z;
 		return pos;
 	}
 
