@@ -328,6 +328,7 @@ public class CamControl : UnityEngine.MonoBehaviour
                     // the object itself, then through an Animal, then through a BoxEquipment.
                     if ( obj.GetComponent<AnimalDelivery>() != null )
                     {
+                        ActionCounter.OnAction( ActionType.clickTransporter );
                         SetState( CamState.transporter, obj.GetComponent<AnimalDelivery>().camTarget );
 
                         // sound

@@ -256,6 +256,8 @@ public class HUD : MonoBehaviour {
 		case PopupType.adoption:
 			s[1] = ParkManager.requestedText;
 			popupTex[2] = AnimalData.instance.adoptionPics[ParkManager.requestPic];
+			if(!Tutorial.IsAllowedAction(ActionType.adoptionDenied))
+				s[s.Length - 1] = null;	// no "no" while the tutorial waits for the adoption
 			break;
 		case PopupType.tutor: s[1] = Tutorial.actText; break;
 		case PopupType.clockout:

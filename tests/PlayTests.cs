@@ -1,0 +1,185 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// jobs 3, 4, 5 and 9 of DESIGN §6 played from the host: savegame, tutorial, camera, transporter
+public class PlayTests
+{
+	static void Tap(Play _p, string _gui, float _wait = 2f) { _p.Run("tap " + _p.Gui(_gui), "wait " + _wait); }
+	static bool Drawn(string _text) { return Engine.guiRecord.Any(g => g.text == _text); }
+	static AnimalBox Box(int _i) { return ParkManager.instance.houses[0].boxes[_i]; }
+
+	static void Near(string _a, string _b)
+	{
+		int[] a = _a.Split(' ').Select(int.Parse).ToArray(), b = _b.Split(' ').Select(int.Parse).ToArray();
+		Assert.True(Mathf.Abs(a[0] - b[0]) <= 2 && Mathf.Abs(a[1] - b[1]) <= 2, _a + " is not at " + _b);
+	}
+
+	// the tutorial: welcome, food into the bowl, the clipboard's card; then (_end) the transporter and its card, the adoption, the level-up, the last tip
+	static Play PlayTutorial(bool _end, Play p = null)
+	{
+		p = p ?? new Play().ToPlay();
+		Tap(p, "hud_tutor_close");
+		Tap(p, "hud_tutor_close", 1f);
+		p.Run("drag " + p.Gui("item_food") + " " + p.Where("box_squirrel_0/eq_food"), "wait 1");
+		Tap(p, "hud_tutor_close", 1);
+		p.Run("tap " + p.Where("box_squirrel_0/clipboard"), "wait 1");
+		Tap(p, "hud_close");
+		Tap(p, "hud_tutor_close");
+		if (_end)
+			foreach (string b in new[] { "hud_btn_transporter", "hud_close", "hud_tutor_close", "hud_btn_zoo", "hud_adoption_yes", "hud_close", "hud_tutor_close" })
+				Tap(p, b, 3f);
+		return p;
+	}
+
+	// what the savegame holds, the clock aside
+	static string Saved()
+	{
+		return string.Join("\n", Engine.objects.Select(g => g.GetComponent<ISavedata>()).Where(s => s != null).OrderBy(s => s.saveId)
+			.Select(s => s is DayManager ? "day " + DayManager.numDays : s.GetSaveData())) + "\ncoins " + Store.IngameStore.coins;
+	}
+
+	[Fact]
+	public void NewGameSavesAndRestoresTheWholePark()
+	{
+		Play p = new Play().ToPlay();
+		Assert.Equal(AnimalData.instance.specialAnimals[1].name, Box(0).animal.animalName);
+		Assert.Equal(1, DayManager.numDays);
+		Assert.Equal(0, Tutorial.actState);
+		PlayTutorial(true, p);
+		AnimalBox box = ParkManager.instance.houses[0].boxes.First(b => b.animal != null);
+		string name = box.animal.animalName;
+		// a decoration bought and set into the bowl, an achievement collected
+		foreach (string b in new[] { "hud_btn_shop", "deco_tab_squirrel", "deco_nutbowl_icon", "deco_confirm_yes", "hud_close", "hud_btn_back" })
+			Tap(p, b);
+		p.Run("tap " + p.Where(box.name), "wait 8");
+		Tap(p, "tab_deco", 1);
+		p.Run("drag " + p.Gui("item_deco_nutbowl") + " " + p.Where(box.name + "/eq_food"), "wait 1");
+		Tap(p, "hud_btn_achievements");
+		Tap(p, ((ActionCounter)UnityEngine.Object.FindObjectOfType(typeof(ActionCounter))).achievements[0].counts[0].text);
+		Tap(p, "hud_close");
+		Assert.Equal("deco_nutbowl", box.equipments[1].decoID);
+		string saved = Saved();
+
+		Assert.Contains("SAVE!!!", p.Run("pause"));
+		string file = File.ReadAllText(Game.GetPath(Savegame.instance.savegameName), System.Text.Encoding.Unicode);
+		RC4Engine rc4 = new RC4Engine(Savegame.instance.savegameKey);
+		rc4.CryptedText = file.Substring(1);
+		rc4.Decrypt();
+		Assert.DoesNotContain(name, file);
+		Assert.Contains(name, rc4.InClearText);
+
+		Play q = new Play(p.dataDir).ToPlay();
+		Assert.Equal(saved, Saved());
+		Assert.Equal(name, box.animal.animalName);
+		Assert.DoesNotContain("no object", q.session.Execute("where " + box.name + "/eq_food/deco_nutbowl_model(Clone)"));
+		Assert.False(Tutorial.isActive);
+		// leaving play saves too
+		Game.SetNextState(Game.GameState.start);
+		Assert.Contains("SAVE!!!", q.Run("wait 1"));
+		Assert.DoesNotContain("Exception", p.log + q.log);
+	}
+
+	[Fact]
+	public void TutorialRunsFromItsFirstPopupToItsEnd()
+	{
+		Play p = new Play().ToPlay();
+		p.Gui(LocaManager.GetString("TUT_WELCOME"));
+		Assert.False(Drawn("hud_btn_back"));
+		Tap(p, "hud_tutor_close");
+		Assert.Equal(1, Tutorial.actState);
+		Assert.True(Inventory.GetItemData("food").highlight);
+		Tap(p, "hud_tutor_close", 1.5f);
+		Near(p.Gui("tutorial_marker"), p.Gui("tab_std_active"));
+		p.Run("drag " + p.Gui("item_food") + " " + p.Where("box_squirrel_0/eq_food"), "wait 1");
+		Assert.Equal(2, Tutorial.actState);
+		Tap(p, "hud_tutor_close", 1.5f);
+		Near(p.Gui("tutorial_marker"), p.Where("box_squirrel_0/clipboard"));
+		p.Run("tap " + p.Where("box_squirrel_0/clipboard"), "wait 1");
+		Tap(p, "hud_close");
+		Assert.Equal(3, Tutorial.actState);
+		Assert.Equal(AnimalData.instance.specialAnimals[0], ParkManager.newAnimal);
+		Tap(p, "hud_tutor_close", 1.5f);
+		Near(p.Gui("tutorial_marker"), p.Gui("hud_btn_transporter"));
+		Assert.True(Drawn("hud_btn_back") && !Drawn("hud_btn_shop"));
+		Tap(p, "hud_btn_transporter", 3f);
+		p.Gui(AnimalData.instance.specialAnimals[0].name);
+		Tap(p, "hud_close");
+		Assert.Equal(AnimalData.instance.specialAnimals[0].name, Box(1).animal.animalName);
+		Assert.Equal(5, Tutorial.actState);
+		Assert.True(ParkManager.IsRequestActive());
+		Tap(p, "hud_tutor_close", 1.5f);
+		Near(p.Gui("tutorial_marker"), p.Gui("hud_btn_zoo"));
+		Tap(p, "hud_btn_zoo");
+		// the tutorial waits for the adoption: no "no" that would leave it without a request
+		p.Gui("hud_adoption_yes");
+		Assert.False(Drawn("hud_adoption_no"));
+		Tap(p, "hud_adoption_yes");
+		Tap(p, "hud_close");
+		Assert.Equal(LocaManager.GetString("TUT_DONE"), Tutorial.actText);
+		Tap(p, "hud_tutor_close");
+		Assert.False(Tutorial.isActive);
+		p.Gui("hud_btn_shop");
+		Assert.Contains("Action: tutorialDone", p.log);
+	}
+
+	[Fact]
+	public void CameraZoomsToTransporterAndBoxScrollsInBoundsAndPinches()
+	{
+		Play p = PlayTutorial(false);
+		Tap(p, "hud_btn_back");
+		Assert.Equal(CamState.free, CamControl.state);
+		// the transporter itself tapped in the tutorial's transporter step: the tutorial goes on as from its button
+		p.Run("tap " + p.Where("transporter(Clone)"), "wait 1.2");
+		Assert.Equal(CamState.transporter, CamControl.state);
+		Assert.True(Vector3.Distance(ParkManager.transporter.camTarget.transform.position, CamControl.GetPosition()) < 0.01f);
+		p.Run("wait 2");
+		Tap(p, "hud_close");
+		Assert.Equal(5, Tutorial.actState);
+		foreach (string b in new[] { "hud_tutor_close", "hud_btn_zoo", "hud_adoption_yes", "hud_close", "hud_tutor_close", "hud_btn_back" })
+			Tap(p, b, 3f);
+		AnimalBox box = ParkManager.instance.houses[0].boxes.First(b => b.animal != null);
+		p.Run("tap " + p.Where(box.name), "wait 1.2");
+		Assert.Equal(CamState.box, CamControl.state);
+		Assert.Equal(box, ParkManager.actAnimalBox);
+		Assert.True(Vector3.Distance(box.camPosition.transform.position, CamControl.GetPosition()) < 0.01f);
+		Tap(p, "hud_btn_back");
+		Assert.Equal(CamState.free, CamControl.state);
+		Assert.Null(ParkManager.actAnimalBox);
+
+		CamControl cam = CamControl.instance;
+		float x = CamControl.GetPosition().x, h = CamControl.GetPosition().y;
+		p.Run("drag 700 400 300 400", "wait 1");
+		Assert.True(CamControl.GetPosition().x > x + 1f);
+		for (int i = 0; i < 5; i++)
+			p.Run("drag 900 400 100 400", "drag 500 100 500 700");
+		p.Run("wait 2");
+		Vector3 pos = CamControl.GetPosition();
+		Assert.True(pos.x <= cam.moveRect.xMax && pos.x > cam.moveRect.xMax - 2f && pos.z <= cam.moveRect.yMax && pos.z > cam.moveRect.yMax - 2f, pos.ToString());
+		p.Run("pinch 200", "wait 1");
+		Assert.True(CamControl.GetPosition().y < h - 1f);
+		for (int i = 0; i < 5; i++)
+			p.Run("pinch 400");
+		Assert.Equal(cam.moveHeight.x, CamControl.GetPosition().y);
+	}
+
+	[Fact]
+	public void TransporterArrivesOpensShowsTheCardAndTheAnimalMovesIn()
+	{
+		Play p = PlayTutorial(true);
+		AnimalBox empty = ParkManager.actAnimalBox;
+		empty.SetCleaned(true);	// cleaning is job 7's
+		Tap(p, "hud_btn_back", 30f);
+		AnimalInfo a = ParkManager.newAnimal;
+		Assert.True(a != null && a.ready);
+		Tap(p, "hud_btn_transporter", 3f);
+		Assert.Equal(CamState.transporter, CamControl.state);
+		p.Gui(a.name);
+		Tap(p, "hud_close", 3f);
+		Assert.Null(ParkManager.newAnimal);
+		Assert.Equal(a.name, empty.animal.animalName);
+		Assert.Equal(empty, ParkManager.actAnimalBox);
+		Assert.True(ParkManager.transporter == null);
+	}
+}
