@@ -66,7 +66,8 @@ public class BoxInteraction : MonoBehaviour
 			}
 		}
 
-		if(dirt != null)
+		// the dirt is washed once the litter is swept: a clean box can't be swept any more
+		if(dirt != null && box.GetLitterCharge() < 0)
 		{
 			box.waterHose.Show(true, true);
 			if(dirt.OnClean(cleanSpeed * Time.deltaTime))

@@ -61,12 +61,14 @@ namespace UnityEngine
 			object old;
 			bool changed = !parameters.TryGetValue(_name, out old) || !old.Equals(_value);
 			parameters[_name] = _value;
-			if (!changed || !isActiveAndEnabled)
+			if (!isActiveAndEnabled)
 				return;
+			// as a controller's transition on a condition: a set enters the bound state unless it is playing already
 			foreach (Binding b in bindings)
 				if (b.parameter == _name && Same(b.value, _value))
 				{
-					Enter(b);
+					if (changed || current != b)
+						Enter(b);
 					return;
 				}
 		}
