@@ -206,7 +206,7 @@ public static partial class Scenes
 	{
 		return new[] {
 			new IapItem { id = "house_skunk", skuGoogle = "host.park.house_skunk", trackingGoogle = "trk_house_skunk", locaIdTitle = "STORE_SKUNK_TITLE", locaIdDescription = "STORE_SKUNK_DESC",
-				icon = Spr("store_house_skunk"), coins = 300 },
+				icon = Spr("store_house_skunk"), coins = 100 },
 			new IapItem { id = "bundle_all", type = IapType.bundle, skuGoogle = "host.park.bundle_all", trackingGoogle = "trk_bundle_all", locaIdTitle = "STORE_BUNDLE_TITLE",
 				locaIdDescription = "STORE_BUNDLE_DESC", icon = Spr("store_bundle_all"), bundleContent = new[] { "house_skunk" } } };
 	}

@@ -151,7 +151,7 @@ public static partial class Scenes
 		BuildInventory();
 		Add<DecoShop>(Obj("DecoShop").With<DragRecognizer>(), d => {
 			d.saveId = 6;
-			d.categories = new[] { Category(AnimalType.none, "park", Deco("deco_bench", 100, 1, false)), Category(AnimalType.squirrel, "squirrel", Deco("deco_nutbowl", 50, 1, true)),
+			d.categories = new[] { Category(AnimalType.none, "park", Deco("deco_bench", 50, 1, false)), Category(AnimalType.squirrel, "squirrel", Deco("deco_nutbowl", 50, 1, true)),
 				Category(AnimalType.skunk, "skunk", Deco("deco_skunk_bed", 80, 2, true)) };
 			d.styleBanner = Style("deco_banner", 440, 120, 0, 100, 0, 20);
 			d.styleTab = Style("deco_tab", 120, 100, 0, 0, 20, 10);

@@ -150,7 +150,6 @@ public class ActionCounter : IScrollableWindow
 			achievements[selectedAchievement].counts[selectedIndex].collected = true;
 			Tutorial.OnAction(ActionType.collectAchievement, AnimalType.none);
 			Game.AddCoins(achievements[selectedAchievement].counts[selectedIndex].reward);
-			numNew--;
 			Game.PlaySound(SoundType.diamonds);
 		}
 		FocusManager.ReleaseFocus(gameObject);

@@ -89,6 +89,7 @@ public class AnimalBox : MonoBehaviour
 			if(equipments[i].type == BoxEquipmentType.litter)
 			{
 				litter = equipments[i];
+				litter.SetCharge(-1);	// a new box is swept, as OnLitterRemoved leaves it
 			}
 		}
 		trashBucket.SetBox(this);

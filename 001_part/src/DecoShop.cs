@@ -213,6 +213,7 @@ public class DecoShop : IScrollableWindow {
 			}
 			else
 				Store.IngameStoreUI.Show(AnimalData.GetIapId(categories[newTab].type));
+			newTab = selectedTab;
 			Game.PlaySound(SoundType.btnTab);
 		}
 		else if(confirmState == ConfirmState.banner) {
