@@ -283,6 +283,7 @@ public static partial class Scenes
 	static void BuildSmallParts()
 	{
 		Add<DropZone>(Obj("dropzone_meadow", null, 0f, 0f, 12f), d => d.id = "meadow").transform.localScale = new Vector3(2f, 1f, 1f);
+		Add<DropZone>(Obj("dropzone_pond", null, 40f, 0f, 0f, 0f, 30f), d => d.id = "pond").transform.localScale = new Vector3(3f, 1f, 1f);
 		Add<DecoObject>(Obj("deco_bench", null, 0f, 0f, 10f).With<MeshRenderer>(), d => d.decoID = "deco_bench");
 		GameObject online = Obj("OnlineOnly"), offline = Obj("OfflineOnly");
 		Add<ConditionalActive>(online, a => { a.type = ConditionalActiveType.online; a.objects = new[] { Obj("online_banner", online).With<MeshRenderer>() }; });

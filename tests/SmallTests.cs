@@ -125,18 +125,12 @@ public class SmallTests
 	public void DropZonesGiveWeightedPointsInsideRotatedZones()
 	{
 		Play p = Park();
-		GameObject z = new GameObject("dropzone_rot");
-		z.transform.position = new Vector3(40f, 0f, 0f);
-		z.transform.rotation = Quaternion.Euler(0f, 30f, 0f);
-		z.transform.localScale = new Vector3(3f, 1f, 1f);
-		z.AddComponent<DropZone>().id = "rot";
-		p.Run("wait 0.1");
-		Assert.Null(Obj("dropzone_rot"));
-		// meadow: 20 x 10 at (0, 0, 12); rot: 30 x 10 at (40, 0, 0) turned by 30 degrees
+		Assert.Null(Obj("dropzone_pond"));
+		// meadow: 20 x 10 at (0, 0, 12); pond: 30 x 10 at (40, 0, 0) turned by 30 degrees
 		Func<Vector3, bool> inRot = v => { Vector3 l = Quaternion.Euler(0f, -30f, 0f) * (v - new Vector3(40f, 0f, 0f)); return Mathf.Abs(l.x) <= 15.01f && Mathf.Abs(l.z) <= 5.01f; };
 		Func<Vector3, bool> inMeadow = v => Mathf.Abs(v.x) <= 10.01f && Mathf.Abs(v.z - 12f) <= 5.01f;
 		for (int i = 0; i < 50; i++)
-			Assert.True(inRot(DropZoneManager.GetDropPosition("rot")));
+			Assert.True(inRot(DropZoneManager.GetDropPosition("pond")));
 		Vector3[] all = Enumerable.Range(0, 500).Select(i => DropZoneManager.GetDropPosition()).ToArray();
 		Assert.All(all, v => Assert.True(inRot(v) || inMeadow(v)));
 		Assert.InRange(all.Count(inRot), 260, 340);
