@@ -100,15 +100,15 @@ public static partial class Scenes
 
 	static void BuildPark()
 	{
-		Add<LocaManager>(Obj("LocaManager"), l => l.editorLocale = "en");
+		Add<LocaManager>(Obj("LocaManager"));
 		Add<FontManager>(Obj("FontManager"), f => f.fontsets = new[] { new FontSet { id = "default", fontStd = new Font("font_std"), fontBold = new Font("font_bold"), fontCounter = new Font("font_counter") } });
 		Add<GuiScaling>(Obj("GuiScaling"));
-		Add<OnlineTester>(Obj("OnlineTester"), o => o.editorOnline = true);
+		Add<OnlineTester>(Obj("OnlineTester"));
 		Add<FocusManager>(Obj("FocusManager"));
 		Add<Savegame>(Obj("Savegame"), s => { s.savegameName = "park.sav"; s.savegameKey = "host-park-key"; });
-		Add<SeasonManager>(Obj("SeasonManager"), s => { s.overrideDate = new GameTime { year = 2013, month = 12, day = 24 }; s.season = Season.christmas; });
+		Add<SeasonManager>(Obj("SeasonManager"), s => s.season = Season.christmas);
 		Add<DropZoneManager>(Obj("DropZoneManager"));
-		Add<Store.IngameStore>(Obj("IngameStore"), s => { s.items = StoreItems(); s.googleBillingFree = "host-billing-key-free"; s.googleBillingFull = "host-billing-key-full"; });
+		Add<Store.IngameStore>(Obj("IngameStore"), s => { s.items = StoreItems(); s.googleBillingFree = "host-billing-key-free"; });
 		BuildStoreUI();
 		BuildCamera();
 		GameObject[][] animals = Each(10, i => new[] { AnimalPrefab((AnimalType)(i + 2)) });
@@ -184,7 +184,7 @@ public static partial class Scenes
 			g.timerAutosave = 60f; g.crossPromoWrapper = promo; g.prefabsParticleEffect = new[] { fx };
 			g.sounds = Each((int)SoundType.numSoundTypes, i => new SoundInfo { type = (SoundType)i, sounds = new[] { Clip("snd_" + (SoundType)i) } });
 		});
-		Add<AdmobWrapper>(Obj("Admob"), a => { a.keyGoogle = "host-admob-google"; a.keyIOS = "host-admob-ios"; });
+		Add<AdmobWrapper>(Obj("Admob"), a => a.keyGoogle = "host-admob-google");
 		Add<FlurryHandler>(Obj("Flurry"), f => f.apiKeyAndroidGoogleFree = "host-flurry-free");
 	}
 
@@ -226,7 +226,7 @@ public static partial class Scenes
 				btnAchievementsActive = true, btnClockoutActive = true, btnMapActive = true, popupDelay = 0.5f } };
 	}
 
-	// ==== HUD inspector values (HUD.cs by helper "hud"): complete here when its fields change ====
+	// the HUD's inspector values
 	static void SetupHud(HUD _h)
 	{
 		_h.texBg = Tex("popup_bg");

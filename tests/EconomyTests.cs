@@ -139,7 +139,7 @@ public class EconomyTests
 		Assert.Matches("Label [0-9 ]+ Give food 1 times", p.Run("screen"));
 	}
 
-	// after a locked tab has opened the store, the next tap acts as itself (it used to open the store again)
+	// after a locked tab has opened the store, the next tap acts as itself
 	[Fact]
 	public void TheDecoShopSellsAfterConfirmingOpensTheStoreForALockedTabAndItsBannerLink()
 	{

@@ -12,10 +12,19 @@ public class Play
 	public HostSession session;
 	public string dataDir;
 	public string log = "";
+	static readonly string runRoot = NewRoot();
+
+	static string NewRoot()
+	{
+		string root = Path.Combine(Path.GetTempPath(), "parktest");
+		if (Directory.Exists(root))
+			Directory.Delete(root, true);
+		return root;
+	}
 
 	public Play(string _dataDir = null)
 	{
-		dataDir = _dataDir ?? Path.Combine(Path.GetTempPath(), "parktest_" + Guid.NewGuid().ToString("N"));
+		dataDir = _dataDir ?? Path.Combine(runRoot, Guid.NewGuid().ToString("N"));
 		Capture(() => { session = new HostSession(dataDir); return ""; });
 		Engine.Seed(1);
 	}

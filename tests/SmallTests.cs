@@ -16,8 +16,9 @@ public class SmallTests
 	[Fact]
 	public void SeasonsAnswerForTheDate()
 	{
+		DateTime today = DateTime.Today;
 		Play p = Park();
-		Assert.Equal(DateTime.Today, new DateTime(SeasonManager.actDate.year, SeasonManager.actDate.month, SeasonManager.actDate.day));
+		Assert.InRange(new DateTime(SeasonManager.actDate.year, SeasonManager.actDate.month, SeasonManager.actDate.day), today, DateTime.Today);
 		Assert.True(SeasonManager.IsSeasonActive(Season.christmas));
 		Assert.False(SeasonManager.IsSeasonActive(Season.easter));
 		// a season manager that overrides the date

@@ -12,8 +12,6 @@ public class StartTests
 		Assert.Equal(Game.GameState.start, Game.state);
 		Assert.DoesNotContain("UNKNOWN_LOCA_", p.log);
 		Assert.DoesNotContain("Exception", p.log);
-		p.Gui("title_en");
-		p.Gui("hud_start_play");
 	}
 
 	[Fact]

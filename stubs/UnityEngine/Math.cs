@@ -205,7 +205,6 @@ namespace UnityEngine
 		public static float Sin(float _f) { return (float)Math.Sin(_f); }
 		public static float Cos(float _f) { return (float)Math.Cos(_f); }
 		public static float Tan(float _f) { return (float)Math.Tan(_f); }
-		public static float Atan(float _f) { return (float)Math.Atan(_f); }
 		public static float Atan2(float _y, float _x) { return (float)Math.Atan2(_y, _x); }
 		public static float Sqrt(float _f) { return (float)Math.Sqrt(_f); }
 		public static float Pow(float _f, float _p) { return (float)Math.Pow(_f, _p); }

@@ -137,6 +137,8 @@ namespace UnityEngine
 		public void SendMessage(string _method, SendMessageOptions _options) { SendMessage(_method, null, _options); }
 		public void SendMessage(string _method, object _value, SendMessageOptions _options)
 		{
+			if (!activeInHierarchy)
+				return;
 			bool found = false;
 			foreach (Component c in components.ToArray())
 				if (c is MonoBehaviour mb && !c.destroyed)

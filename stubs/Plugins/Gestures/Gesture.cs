@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum GestureRecognitionState { Ready, Started, InProgress, Failed, Ended, Recognized = Ended }
+public enum GestureRecognitionState { Ready, Started, InProgress, Failed, Ended }
 
 public enum ContinuousGesturePhase { None, Started, Updated, Ended }
 
@@ -14,11 +14,9 @@ public class Finger
 
 public class Gesture
 {
-	public GestureRecognizer Recognizer;
 	public List<Finger> Fingers = new List<Finger>();
 	public Vector2 StartPosition;
 	public Vector2 Position;
-	public GameObject Selection;
 	public GestureRecognitionState State { get; internal set; }
 	public GestureRecognitionState PreviousState { get; internal set; }
 }
@@ -54,7 +52,7 @@ public abstract class GestureRecognizerTS<T> : GestureRecognizer where T : Gestu
 	protected virtual void Update()
 	{
 		if (gesture == null)
-			gesture = new T { Recognizer = this };
+			gesture = new T();
 		Recognize(gesture, Input.touches);
 	}
 
@@ -64,7 +62,6 @@ public abstract class GestureRecognizerTS<T> : GestureRecognizer where T : Gestu
 	{
 		_gesture.State = _gesture.PreviousState = GestureRecognitionState.Ready;
 		_gesture.Fingers.Clear();
-		_gesture.Selection = null;
 	}
 
 	protected virtual void OnStateChanged(Gesture _sender)
@@ -86,16 +83,13 @@ public abstract class GestureRecognizerTS<T> : GestureRecognizer where T : Gestu
 			Reset(_gesture);
 	}
 
-	// takes the fingers now down as the gesture's fingers; the selection is the object under their centre
+	// takes the fingers now down as the gesture's fingers
 	protected void Begin(T _gesture, Touch[] _touches)
 	{
 		for (int i = 0; i < _touches.Length; i++)
 			if (IsDown(_touches[i]))
 				_gesture.Fingers.Add(new Finger { Index = _touches[i].fingerId, Position = _touches[i].position });
 		_gesture.StartPosition = _gesture.Position = Centre(_gesture);
-		RaycastHit hit;
-		Camera cam = Camera.main;
-		_gesture.Selection = cam != null && Physics.Raycast(cam.ScreenPointToRay(new Vector3(_gesture.Position.x, _gesture.Position.y, 0f)), out hit, Mathf.Infinity, -1) ? hit.collider.gameObject : null;
 	}
 
 	// follows the gesture's fingers; false once one of them is lifted (its last position is kept)
