@@ -5,21 +5,6 @@ using Xunit;
 // box care, cleaning and animal touches (jobs 6, 7, 8), played after the tutorial
 public class BoxTests
 {
-	// the tutorial through the screen: food, the animal's card, the first transporter, the adoption of its squirrel (box 1 is left empty and dirty)
-	static Play AfterTutorial()
-	{
-		Play p = new Play().ToPlay();
-		p.Run("tap " + p.Gui("hud_tutor_close"), "wait 2");
-		p.Run("tap " + p.Gui("hud_tutor_close"), "wait 2");
-		p.Run("drag " + p.Gui("item_food") + " " + p.Where("box_squirrel_0/eq_food"), "wait 1");
-		p.Run("tap " + p.Gui("hud_tutor_close"), "wait 1");
-		p.Run("tap " + p.Where("box_squirrel_0/clipboard"), "wait 1");
-		foreach (string b in new[] { "hud_close", "hud_tutor_close", "hud_btn_transporter", "hud_close", "hud_tutor_close", "hud_btn_zoo", "hud_adoption_yes", "hud_close", "hud_tutor_close" })
-			p.Run("tap " + p.Gui(b), "wait 6");
-		Assert.False(Tutorial.isActive);
-		return p;
-	}
-
 	static AnimalBox Box(int _i) { return ParkManager.instance.houses[0].boxes[_i]; }
 
 	// a count of ActionCounter as the savegame holds it
@@ -37,7 +22,7 @@ public class BoxTests
 
 	static Play InBox0()
 	{
-		Play p = AfterTutorial();
+		Play p = new Play().Tutored();
 		p.Run("tap " + p.Gui("hud_btn_back"), "wait 3");
 		p.Run("tap " + p.Where("box_squirrel_0"), "wait 8");
 		Assert.Equal(Box(0), ParkManager.actAnimalBox);
@@ -92,7 +77,7 @@ public class BoxTests
 	[Fact]
 	public void SweepThenHoseMakeTheEmptyBoxClean()
 	{
-		Play p = AfterTutorial();
+		Play p = new Play().Tutored();
 		AnimalBox b = Box(1);
 		Assert.Equal(b, ParkManager.actAnimalBox);
 		Assert.Null(b.animal);
@@ -134,7 +119,7 @@ public class BoxTests
 	[Fact]
 	public void AnimalWalksAndComesToTheReadyPositionWhenItsBoxOpens()
 	{
-		Play p = AfterTutorial();
+		Play p = new Play().Tutored();
 		AnimalBox b = Box(0);
 		var seen = new System.Collections.Generic.HashSet<BoxPosition>();
 		for (int i = 0; i < 30; i++)

@@ -5,51 +5,18 @@ using Xunit;
 // the park's loop played from the host: adoption, the day, progress, achievements, deco shop, store
 public class EconomyTests
 {
-	static void Tap(Play _p, string _gui) { _p.Run("tap " + _p.Gui(_gui), "wait 1"); }
 	static void Drag(Play _p, string _from, string _to) { _p.Run("drag " + _from + " " + _to, "wait 1"); }
 	static AnimalBox Box(int _i) { return ParkManager.instance.houses[0].boxes[_i]; }
 	static int[] Pair(Play _p, string _n) { return (_p.Where("box_squirrel_1/" + _n + "_0") + " " + _p.Where("box_squirrel_1/" + _n + "_1")).Split(' ').Select(int.Parse).ToArray(); }
 
-	// a new game's tutorial played up to the adoption's yes (the level-up popup is up)
-	static Play ToLevelup()
-	{
-		Play p = new Play().ToPlay();
-		Tap(p, "hud_tutor_close");
-		Tap(p, "hud_tutor_close");
-		Drag(p, p.Gui("item_food"), p.Where("box_squirrel_0/eq_food"));
-		Tap(p, "hud_tutor_close");
-		p.Run("tap " + p.Where("box_squirrel_0/clipboard"), "wait 2");
-		Tap(p, "hud_close");
-		p.Run("wait 1");
-		Tap(p, "hud_tutor_close");
-		Tap(p, "hud_btn_transporter");
-		p.Run("wait 4");
-		Tap(p, "hud_close");
-		p.Run("wait 3");
-		Tap(p, "hud_tutor_close");
-		Tap(p, "hud_btn_zoo");
-		Tap(p, "hud_adoption_yes");
-		return p;
-	}
-
-	// the tutorial to its end; box 1 is left empty and dirty
-	static Play Tutored()
-	{
-		Play p = ToLevelup();
-		Tap(p, "hud_close");
-		Tap(p, "hud_tutor_close");
-		Assert.False(Tutorial.isActive);
-		return p;
-	}
-
 	// box 0's animal gets water, litter and its bandage: it is healthy now
 	static void Care(Play _p)
 	{
-		Tap(_p, "hud_btn_back");
+		_p.Tap("hud_btn_back");
 		_p.Run("tap " + _p.Where("box_squirrel_0"), "wait 3");
 		Drag(_p, _p.Gui("item_water"), _p.Where("box_squirrel_0/eq_water"));
 		Drag(_p, _p.Gui("item_litter"), _p.Where("box_squirrel_0/eq_litter"));
-		Tap(_p, "tab_med");
+		_p.Tap("tab_med");
 		Drag(_p, _p.Gui("item_bandage"), _p.Where("box_squirrel_0/animal_squirrel(Clone)"));
 		Assert.True(ParkManager.AnimalReadyForAdoption(Box(0).animal));
 	}
@@ -57,20 +24,20 @@ public class EconomyTests
 	[Fact]
 	public void AHealthyAnimalsRequestIsDeclinedOrPaysItsGoldAndEmptiesTheBox()
 	{
-		Play p = Tutored();
+		Play p = new Play().Tutored();
 		Care(p);
 		p.Run("wait 30");
-		Tap(p, "hud_btn_zoo");
+		p.Tap("hud_btn_zoo");
 		Assert.Contains(Box(0).animal.animalName, p.Run("screen"));
-		Tap(p, "hud_adoption_no");
+		p.Tap("hud_adoption_no");
 		Assert.False(ParkManager.IsRequestActive());
 		Assert.NotNull(Box(0).animal);
 		Assert.Contains("Action: adoptionDenied", p.log);
 
 		p.Run("wait 45");
 		int coins = Store.IngameStore.coins;
-		Tap(p, "hud_btn_zoo");
-		Tap(p, "hud_adoption_yes");
+		p.Tap("hud_btn_zoo");
+		p.Tap("hud_adoption_yes");
 		Assert.Equal(coins + 100, Store.IngameStore.coins);
 		Assert.Null(Box(0).animal);
 		Assert.False(Box(0).cleaned);
@@ -80,15 +47,15 @@ public class EconomyTests
 	[Fact]
 	public void ClockoutIsRefusedWithTheReasonUntilEveryBoxIsDoneThenPaysTheDay()
 	{
-		Play p = Tutored();
+		Play p = new Play().Tutored();
 		Care(p);
 		p.Run("wait 590");
-		Tap(p, "hud_btn_clockout");
+		p.Tap("hud_btn_clockout");
 		Assert.Contains("Some empty boxes still need cleaning.", p.Run("screen"));
 		Assert.True(Box(1).todoMarker.activeSelf);
-		Tap(p, "hud_tutor_close");
+		p.Tap("hud_tutor_close");
 
-		Tap(p, "hud_btn_back");
+		p.Tap("hud_btn_back");
 		p.Run("tap " + p.Where("box_squirrel_1"), "wait 3");
 		int[] l = Pair(p, "litter"), d = Pair(p, "dirt");
 		p.Run($"drag {l[0] - 60} {l[1]} {l[2] + 50} {l[3]}", "wait 1", $"drag {d[0] - 60} {d[1]} {d[2] + 50} {d[3]}", "wait 1", $"drag {d[2] + 50} {d[3]} {d[0] - 60} {d[1]}", "wait 1");
@@ -96,14 +63,14 @@ public class EconomyTests
 		Animal a = Box(0).animal;
 		float weight = a.weight, wellness = a.wellness;
 		int coins = Store.IngameStore.coins, xp = Progress.xp;
-		Tap(p, "hud_btn_clockout");
+		p.Tap("hud_btn_clockout");
 		p.Gui("Day finished");
 		p.Gui("30");
 		p.Gui("50");
 		Assert.Equal(1, a.days);
 		Assert.Equal(weight - 0.2f, a.weight, 3);
 		Assert.True(a.wellness < wellness);
-		Tap(p, "hud_close");
+		p.Tap("hud_close");
 		Assert.Equal(coins + 50, Store.IngameStore.coins);
 		Assert.Equal(xp + 30 - 75, Progress.xp);
 		Assert.Equal(2, Progress.level);
@@ -114,13 +81,13 @@ public class EconomyTests
 	[Fact]
 	public void XpFromTheTutorialsActionsRaisesTheLevelAndShowsItsNewItems()
 	{
-		Play p = ToLevelup();
+		Play p = new Play().ToLevelup();
 		string s = p.Run("screen");
 		Assert.Contains("Level up!", s);
 		Assert.Contains("deco_skunk_bed_icon", s);
 		Assert.Equal(1, Progress.level);
 		Assert.Equal(5 + 20 + 40 - 60, Progress.xp);
-		Tap(p, "hud_close");
+		p.Tap("hud_close");
 		Assert.Contains("Action: closeLevelup", p.log);
 		Assert.Equal(1, DecoShop.numNew);
 	}
@@ -129,11 +96,11 @@ public class EconomyTests
 	[Fact]
 	public void ADoneAchievementIsCollectedForItsCoins()
 	{
-		Play p = Tutored();
+		Play p = new Play().Tutored();
 		Assert.Equal(2, ActionCounter.numNew);
-		Tap(p, "hud_btn_achievements");
+		p.Tap("hud_btn_achievements");
 		int coins = Store.IngameStore.coins;
-		Tap(p, "Give food 1 times.");
+		p.Tap("Give food 1 times.");
 		Assert.Equal(coins + 20, Store.IngameStore.coins);
 		Assert.Equal(1, ActionCounter.numNew);
 		Assert.Matches("Label [0-9 ]+ Give food 1 times", p.Run("screen"));
@@ -143,21 +110,21 @@ public class EconomyTests
 	[Fact]
 	public void TheDecoShopSellsAfterConfirmingOpensTheStoreForALockedTabAndItsBannerLink()
 	{
-		Play p = Tutored();
-		Tap(p, "hud_btn_shop");
-		Tap(p, "deco_tab_skunk");
+		Play p = new Play().Tutored();
+		p.Tap("hud_btn_shop");
+		p.Tap("deco_tab_skunk");
 		Assert.Equal(Store.IngameStoreUI.StoreState.store, Store.IngameStoreUI.state);
 		p.Run("click btnStoreClose", "wait 1");
 		Assert.Contains("OpenURL: market://details?id=host.park.free", p.Run("tap " + p.Gui("crosspromo_banner")));
 
 		GameObject bench = Engine.objects.First(g => g.name == "deco_bench");
 		Assert.False(bench.activeSelf);
-		Tap(p, "deco_bench_icon");
-		Tap(p, "deco_confirm_yes");
+		p.Tap("deco_bench_icon");
+		p.Tap("deco_confirm_yes");
 		Assert.True(bench.activeSelf);
-		Tap(p, "deco_tab_squirrel");
-		Tap(p, "deco_nutbowl_icon");
-		Tap(p, "deco_confirm_yes");
+		p.Tap("deco_tab_squirrel");
+		p.Tap("deco_nutbowl_icon");
+		p.Tap("deco_confirm_yes");
 		Assert.True(Inventory.GetItemData("deco_nutbowl").available);
 		Assert.Equal(0, Store.IngameStore.coins);
 		Assert.Equal(Store.IngameStoreUI.StoreState.off, Store.IngameStoreUI.state);
@@ -166,8 +133,8 @@ public class EconomyTests
 	[Fact]
 	public void TheStoreOpensAtALockedHouseSellsItForCoinsKeptAfterARestartAndMoneyStaysUnpaid()
 	{
-		Play p = Tutored();
-		Tap(p, "hud_btn_back");
+		Play p = new Play().Tutored();
+		p.Tap("hud_btn_back");
 		p.Run("tap " + p.Where("box_skunk_0"), "wait 1");
 		Assert.True(HUD.IsStoreVisible());
 		p.Run("click btnBuy", "wait 1", "click btnStoreRestore", "wait 1");

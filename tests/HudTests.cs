@@ -1,32 +1,18 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // the HUD's own parts: start screen, play buttons, popups and their queue, as the host shows them
 public class HudTests
 {
-	// runs a call of the game's code between frames, its log kept with the run's
-	static void Call(Play _p, Action _a)
-	{
-		TextWriter old = Console.Out;
-		StringWriter w = new StringWriter();
-		Console.SetOut(w);
-		try { _a(); }
-		finally { Console.SetOut(old); }
-		_p.log += w.ToString();
-	}
-
-	static void Tap(Play _p, string _gui) { _p.Run("tap " + _p.Gui(_gui), "wait 1"); }
-
 	static string At(Vector2 _v) { return (int)_v.x + " " + (int)_v.y; }
 
 	// in play with the tutorial over, the welcome popup closed
 	static Play Free()
 	{
 		Play p = new Play().ToPlay();
-		Call(p, () => Tutorial.SetState(7));
-		Tap(p, "hud_tutor_close");
+		p.Call(() => Tutorial.SetState(7));
+		p.Tap("hud_tutor_close");
 		return p;
 	}
 
@@ -50,8 +36,8 @@ public class HudTests
 	public void ButtonsHiddenByTheTutorialOrTheCrossPromotionDoNothing()
 	{
 		Play p = new Play().ToPlay();
-		Tap(p, "hud_tutor_close");
-		Tap(p, "hud_tutor_close");
+		p.Tap("hud_tutor_close");
+		p.Tap("hud_tutor_close");
 		Assert.Equal(1, Tutorial.actState);
 		string s = p.Run("screen");
 		Assert.Contains("Day 1", s);
@@ -61,17 +47,17 @@ public class HudTests
 		Assert.False(HUD.IsPopupActive());
 		Assert.Equal(CamState.box, CamControl.state);
 
-		Call(p, () => Tutorial.SetState(7));
+		p.Call(() => Tutorial.SetState(7));
 		p.Run("wait 1");
 		Assert.Contains("hud_btn_shop", p.Run("screen"));
-		Call(p, () => CrossPromoWrapper.Show(true));
+		p.Call(() => CrossPromoWrapper.Show(true));
 		p.Run("wait 1");
 		Assert.DoesNotContain("hud_btn_shop", p.Run("screen"));
 		p.Run("tap " + At(HUD.GetButtonCenter(TutorialTarget.btnShop)), "wait 1");
 		Assert.False(HUD.IsPopupActive());
-		Call(p, () => CrossPromoWrapper.Show(false));
+		p.Call(() => CrossPromoWrapper.Show(false));
 		p.Run("wait 1");
-		Tap(p, "hud_btn_shop");
+		p.Tap("hud_btn_shop");
 		Assert.Contains("Deco shop", p.Run("screen"));
 	}
 
@@ -80,7 +66,7 @@ public class HudTests
 	public void ATapOnAButtonOverAHouseReachesOnlyTheButton()
 	{
 		Play p = Free();
-		Tap(p, "hud_btn_back");
+		p.Tap("hud_btn_back");
 		Assert.Equal(CamState.free, CamControl.state);
 		Vector2 map = HUD.GetButtonCenter(TutorialTarget.btnMap);
 		Assert.Equal("box_skunk_0", ClickRayCast.GetObjectUnderPoint((int)map.x, Screen.height - (int)map.y).name);
@@ -88,7 +74,7 @@ public class HudTests
 		Assert.Contains("Park map", p.Run("screen"));
 		Assert.False(HUD.IsStoreVisible());
 		Assert.Equal(CamState.free, CamControl.state);
-		Tap(p, "Skunks");
+		p.Tap("Skunks");
 		Assert.True(HUD.IsStoreVisible());
 		Assert.False(HUD.IsPopupActive());
 		Assert.Contains("Action: closeMap", p.log);
@@ -99,16 +85,16 @@ public class HudTests
 	{
 		Play p = Free();
 		Assert.DoesNotContain("hud_btn_clockout", p.Run("screen"));
-		Call(p, () => DayManager.SetEvening());
+		p.Call(() => DayManager.SetEvening());
 		p.Run("wait 1");
-		Tap(p, "hud_btn_clockout");
+		p.Tap("hud_btn_clockout");
 		Assert.Contains("Some animals still need food.", p.Run("screen"));
-		Call(p, () => { HUD.ShowPopup(PopupType.clockout); HUD.ShowPopup(PopupType.store); });
+		p.Call(() => { HUD.ShowPopup(PopupType.clockout); HUD.ShowPopup(PopupType.store); });
 		Assert.Contains("Error: HUD: no popup for store", p.log);
-		Tap(p, "hud_tutor_close");
+		p.Tap("hud_tutor_close");
 		Assert.Contains("Day finished", p.Run("screen"));
 		int coins = Store.IngameStore.coins;
-		Tap(p, "hud_close");
+		p.Tap("hud_close");
 		Assert.Equal(coins + ParkManager.instance.moneyPerDay, Store.IngameStore.coins);
 		Assert.Equal(2, DayManager.numDays);
 		Assert.False(HUD.IsPopupActive());

@@ -25,25 +25,31 @@ public class Play
 	public Play(string _dataDir = null)
 	{
 		dataDir = _dataDir ?? Path.Combine(runRoot, Guid.NewGuid().ToString("N"));
-		Capture(() => { session = new HostSession(dataDir); return ""; });
+		Call(() => session = new HostSession(dataDir));
 		Engine.Seed(1);
 	}
 
 	// runs the lines and returns what they printed, the game's log included
 	public string Run(params string[] _lines)
 	{
-		return Capture(() => string.Concat(_lines.Select(l => session.Execute(l))));
+		return Call(() => Console.Write(string.Concat(_lines.Select(l => session.Execute(l)))));
 	}
 
-	string Capture(Func<string> _f)
+	// runs a call of the game's code between frames; returns its log, which is kept with the run's
+	public string Call(Action _a)
 	{
 		TextWriter old = Console.Out;
 		StringWriter w = new StringWriter();
 		Console.SetOut(w);
-		try { w.Write(_f()); }
+		try { _a(); }
 		finally { Console.SetOut(old); }
 		log += w.ToString();
 		return w.ToString();
+	}
+
+	public void Tap(string _gui, float _wait = 1f)
+	{
+		Run("tap " + Gui(_gui), "wait " + _wait);
 	}
 
 	// the screen position of an object, or of the GUI entry with that text, as "X Y"
@@ -66,6 +72,35 @@ public class Play
 		Run("wait 8");
 		Run("tap " + Gui("hud_start_play"), "wait 2");
 		Assert.Equal(Game.GameState.ingame, Game.state);
+		return this;
+	}
+
+	// a new game's tutorial played through the screen up to the adoption's yes: the level-up popup is up
+	public Play ToLevelup()
+	{
+		ToPlay();
+		Tap("hud_tutor_close");
+		Tap("hud_tutor_close");
+		Run("drag " + Gui("item_food") + " " + Where("box_squirrel_0/eq_food"), "wait 1");
+		Tap("hud_tutor_close");
+		Run("tap " + Where("box_squirrel_0/clipboard"), "wait 2");
+		Tap("hud_close", 2f);
+		Tap("hud_tutor_close");
+		Tap("hud_btn_transporter", 5f);
+		Tap("hud_close", 4f);
+		Tap("hud_tutor_close");
+		Tap("hud_btn_zoo");
+		Tap("hud_adoption_yes");
+		return this;
+	}
+
+	// the tutorial to its end; box 1 is left empty and dirty
+	public Play Tutored()
+	{
+		ToLevelup();
+		Tap("hud_close");
+		Tap("hud_tutor_close");
+		Assert.False(Tutorial.isActive);
 		return this;
 	}
 }

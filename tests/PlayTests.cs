@@ -6,7 +6,6 @@ using Xunit;
 // jobs 3, 4, 5 and 9 of DESIGN §6 played from the host: savegame, tutorial, camera, transporter
 public class PlayTests
 {
-	static void Tap(Play _p, string _gui, float _wait = 2f) { _p.Run("tap " + _p.Gui(_gui), "wait " + _wait); }
 	static bool Drawn(string _text) { return Engine.guiRecord.Any(g => g.text == _text); }
 	static AnimalBox Box(int _i) { return ParkManager.instance.houses[0].boxes[_i]; }
 
@@ -20,16 +19,16 @@ public class PlayTests
 	static Play PlayTutorial(bool _end, Play p = null)
 	{
 		p = p ?? new Play().ToPlay();
-		Tap(p, "hud_tutor_close");
-		Tap(p, "hud_tutor_close", 1f);
+		p.Tap("hud_tutor_close", 2f);
+		p.Tap("hud_tutor_close", 1f);
 		p.Run("drag " + p.Gui("item_food") + " " + p.Where("box_squirrel_0/eq_food"), "wait 1");
-		Tap(p, "hud_tutor_close", 1);
+		p.Tap("hud_tutor_close", 1);
 		p.Run("tap " + p.Where("box_squirrel_0/clipboard"), "wait 1");
-		Tap(p, "hud_close");
-		Tap(p, "hud_tutor_close");
+		p.Tap("hud_close", 2f);
+		p.Tap("hud_tutor_close", 2f);
 		if (_end)
 			foreach (string b in new[] { "hud_btn_transporter", "hud_close", "hud_tutor_close", "hud_btn_zoo", "hud_adoption_yes", "hud_close", "hud_tutor_close" })
-				Tap(p, b, 3f);
+				p.Tap(b, 3f);
 		return p;
 	}
 
@@ -52,13 +51,13 @@ public class PlayTests
 		string name = box.animal.animalName;
 		// a decoration bought and set into the bowl, an achievement collected
 		foreach (string b in new[] { "hud_btn_shop", "deco_tab_squirrel", "deco_nutbowl_icon", "deco_confirm_yes", "hud_close", "hud_btn_back" })
-			Tap(p, b);
+			p.Tap(b, 2f);
 		p.Run("tap " + p.Where(box.name), "wait 8");
-		Tap(p, "tab_deco", 1);
+		p.Tap("tab_deco", 1);
 		p.Run("drag " + p.Gui("item_deco_nutbowl") + " " + p.Where(box.name + "/eq_food"), "wait 1");
-		Tap(p, "hud_btn_achievements");
-		Tap(p, ((ActionCounter)UnityEngine.Object.FindObjectOfType(typeof(ActionCounter))).achievements[0].counts[0].text);
-		Tap(p, "hud_close");
+		p.Tap("hud_btn_achievements", 2f);
+		p.Tap(((ActionCounter)UnityEngine.Object.FindObjectOfType(typeof(ActionCounter))).achievements[0].counts[0].text, 2f);
+		p.Tap("hud_close", 2f);
 		Assert.Equal("deco_nutbowl", box.equipments[1].decoID);
 		string saved = Saved();
 
@@ -87,38 +86,38 @@ public class PlayTests
 		Play p = new Play().ToPlay();
 		p.Gui(LocaManager.GetString("TUT_WELCOME"));
 		Assert.False(Drawn("hud_btn_back"));
-		Tap(p, "hud_tutor_close");
+		p.Tap("hud_tutor_close", 2f);
 		Assert.Equal(1, Tutorial.actState);
 		Assert.True(Inventory.GetItemData("food").highlight);
-		Tap(p, "hud_tutor_close", 1.5f);
+		p.Tap("hud_tutor_close", 1.5f);
 		Near(p.Gui("tutorial_marker"), p.Gui("tab_std_active"));
 		p.Run("drag " + p.Gui("item_food") + " " + p.Where("box_squirrel_0/eq_food"), "wait 1");
 		Assert.Equal(2, Tutorial.actState);
-		Tap(p, "hud_tutor_close", 1.5f);
+		p.Tap("hud_tutor_close", 1.5f);
 		Near(p.Gui("tutorial_marker"), p.Where("box_squirrel_0/clipboard"));
 		p.Run("tap " + p.Where("box_squirrel_0/clipboard"), "wait 1");
-		Tap(p, "hud_close");
+		p.Tap("hud_close", 2f);
 		Assert.Equal(3, Tutorial.actState);
 		Assert.Equal(AnimalData.instance.specialAnimals[0], ParkManager.newAnimal);
-		Tap(p, "hud_tutor_close", 1.5f);
+		p.Tap("hud_tutor_close", 1.5f);
 		Near(p.Gui("tutorial_marker"), p.Gui("hud_btn_transporter"));
 		Assert.True(Drawn("hud_btn_back") && !Drawn("hud_btn_shop"));
-		Tap(p, "hud_btn_transporter", 3f);
+		p.Tap("hud_btn_transporter", 3f);
 		p.Gui(AnimalData.instance.specialAnimals[0].name);
-		Tap(p, "hud_close");
+		p.Tap("hud_close", 2f);
 		Assert.Equal(AnimalData.instance.specialAnimals[0].name, Box(1).animal.animalName);
 		Assert.Equal(5, Tutorial.actState);
 		Assert.True(ParkManager.IsRequestActive());
-		Tap(p, "hud_tutor_close", 1.5f);
+		p.Tap("hud_tutor_close", 1.5f);
 		Near(p.Gui("tutorial_marker"), p.Gui("hud_btn_zoo"));
-		Tap(p, "hud_btn_zoo");
+		p.Tap("hud_btn_zoo", 2f);
 		// the tutorial waits for the adoption: no "no" that would leave it without a request
 		p.Gui("hud_adoption_yes");
 		Assert.False(Drawn("hud_adoption_no"));
-		Tap(p, "hud_adoption_yes");
-		Tap(p, "hud_close");
+		p.Tap("hud_adoption_yes", 2f);
+		p.Tap("hud_close", 2f);
 		Assert.Equal(LocaManager.GetString("TUT_DONE"), Tutorial.actText);
-		Tap(p, "hud_tutor_close");
+		p.Tap("hud_tutor_close", 2f);
 		Assert.False(Tutorial.isActive);
 		p.Gui("hud_btn_shop");
 		Assert.Contains("Action: tutorialDone", p.log);
@@ -128,23 +127,23 @@ public class PlayTests
 	public void CameraZoomsToTransporterAndBoxScrollsInBoundsAndPinches()
 	{
 		Play p = PlayTutorial(false);
-		Tap(p, "hud_btn_back");
+		p.Tap("hud_btn_back", 2f);
 		Assert.Equal(CamState.free, CamControl.state);
 		// the transporter itself tapped in the tutorial's transporter step: the tutorial goes on as from its button
 		p.Run("tap " + p.Where("transporter(Clone)"), "wait 1.2");
 		Assert.Equal(CamState.transporter, CamControl.state);
 		Assert.True(Vector3.Distance(ParkManager.transporter.camTarget.transform.position, CamControl.GetPosition()) < 0.01f);
 		p.Run("wait 2");
-		Tap(p, "hud_close");
+		p.Tap("hud_close", 2f);
 		Assert.Equal(5, Tutorial.actState);
 		foreach (string b in new[] { "hud_tutor_close", "hud_btn_zoo", "hud_adoption_yes", "hud_close", "hud_tutor_close", "hud_btn_back" })
-			Tap(p, b, 3f);
+			p.Tap(b, 3f);
 		AnimalBox box = ParkManager.instance.houses[0].boxes.First(b => b.animal != null);
 		p.Run("tap " + p.Where(box.name), "wait 1.2");
 		Assert.Equal(CamState.box, CamControl.state);
 		Assert.Equal(box, ParkManager.actAnimalBox);
 		Assert.True(Vector3.Distance(box.camPosition.transform.position, CamControl.GetPosition()) < 0.01f);
-		Tap(p, "hud_btn_back");
+		p.Tap("hud_btn_back", 2f);
 		Assert.Equal(CamState.free, CamControl.state);
 		Assert.Null(ParkManager.actAnimalBox);
 
@@ -170,13 +169,13 @@ public class PlayTests
 		Play p = PlayTutorial(true);
 		AnimalBox empty = ParkManager.actAnimalBox;
 		empty.SetCleaned(true);	// cleaning is job 7's
-		Tap(p, "hud_btn_back", 30f);
+		p.Tap("hud_btn_back", 30f);
 		AnimalInfo a = ParkManager.newAnimal;
 		Assert.True(a != null && a.ready);
-		Tap(p, "hud_btn_transporter", 3f);
+		p.Tap("hud_btn_transporter", 3f);
 		Assert.Equal(CamState.transporter, CamControl.state);
 		p.Gui(a.name);
-		Tap(p, "hud_close", 3f);
+		p.Tap("hud_close", 3f);
 		Assert.Null(ParkManager.newAnimal);
 		Assert.Equal(a.name, empty.animal.animalName);
 		Assert.Equal(empty, ParkManager.actAnimalBox);

@@ -47,7 +47,7 @@ public class SmallTests
 			Input.touches = new Touch[0];
 			Input.mousePosition = m;
 			Input.SetMouseButton(down, down, !down);
-			log += Capture(() => Engine.Frame(HostSession.frameTime));
+			log += p.Call(() => Engine.Frame(HostSession.frameTime));
 		}
 		Assert.Equal(1, Count(log, "clicked on object with click behavior zoom to"));
 		Assert.Equal(1, Count(p.Run("tap " + m.x + " " + (Screen.height - m.y)), "clicked on object with click behavior zoom to"));
@@ -87,9 +87,9 @@ public class SmallTests
 		string mid = SystemInfo.systemMemorySize < 400 ? "low" : "medium", high = SystemInfo.systemMemorySize < 400 ? "low" : SystemInfo.systemMemorySize < 800 ? "medium" : "high";
 		Assert.Contains("SetQualityLevel(" + mid + ")", p.log);
 		Screen.width = 640; Screen.height = 480;
-		Assert.Contains("QualitySetter: SetQualityLevel(low)", Capture(() => Engine.LoadScene(0)));
+		Assert.Contains("QualitySetter: SetQualityLevel(low)", p.Call(() => Engine.LoadScene(0)));
 		Screen.width = 2048; Screen.height = 1536;
-		Assert.Contains("QualitySetter: SetQualityLevel(" + high + ")", Capture(() => Engine.LoadScene(0)));
+		Assert.Contains("QualitySetter: SetQualityLevel(" + high + ")", p.Call(() => Engine.LoadScene(0)));
 	}
 
 	[Fact]
@@ -135,7 +135,7 @@ public class SmallTests
 		Vector3[] all = Enumerable.Range(0, 500).Select(i => DropZoneManager.GetDropPosition()).ToArray();
 		Assert.All(all, v => Assert.True(inRot(v) || inMeadow(v)));
 		Assert.InRange(all.Count(inRot), 260, 340);
-		Assert.Contains("Error: GetDropPosition: DropZone \"none\" not found!", Capture(() => Assert.Equal(Vector3.zero, DropZoneManager.GetDropPosition("none"))));
+		Assert.Contains("Error: GetDropPosition: DropZone \"none\" not found!", p.Call(() => Assert.Equal(Vector3.zero, DropZoneManager.GetDropPosition("none"))));
 	}
 
 	[Fact]
@@ -170,7 +170,7 @@ public class SmallTests
 		Assert.Equal(0.8f, ambience.volume);
 		Assert.True(ambience.GetComponent<AutoAudioFadeIn>() == null);
 		Assert.Null(Obj("ScreenshotTool"));
-		Assert.Contains("OpenURL: https://facebook.example.com/park", Capture(Facebook.Show));
+		Assert.Contains("OpenURL: https://facebook.example.com/park", p.Call(Facebook.Show));
 		Assert.False(Obj("HeadTracker").GetComponent<HeadTracker>().enabled);
 		Assert.Equal(Obj("LookAt").transform.position, HeadTracker.GetLookatPosition());
 		Transform dog = Obj("dog").transform;
@@ -190,15 +190,5 @@ public class SmallTests
 		p.Run("wait 1");
 		ParkManager.OnAccommodationAccepted(false);
 		Assert.Contains("OnPlaySound", p.Run("wait 2.5"));
-	}
-
-	static string Capture(Action _a)
-	{
-		System.IO.TextWriter old = Console.Out;
-		System.IO.StringWriter w = new System.IO.StringWriter();
-		Console.SetOut(w);
-		try { _a(); }
-		finally { Console.SetOut(old); }
-		return w.ToString();
 	}
 }
