@@ -531,8 +531,7 @@ public class ParkManager : ISavedata
         
         instance.requestedHouse = -1; //mark as finished
         instance.requestedBox = -1;
-
-        
+        if (!_accepted) DayManager.OnRelevantAction(); //a declined request leaves every box done
     }
 
     private static bool IsBoxFree(AnimalBox _box)
