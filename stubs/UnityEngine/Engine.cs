@@ -75,23 +75,17 @@ namespace UnityEngine
 			{
 				fixedTime += Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
-				foreach (MonoBehaviour mb in Live())
-					if (mb.started && mb.live)
-						Call(mb, "FixedUpdate");
+				CallAll("FixedUpdate");
 				Time.deltaTime = _dt;
 			}
-			foreach (MonoBehaviour mb in Live())
-				if (mb.started && mb.live)
-					Call(mb, "Update");
+			CallAll("Update");
 			StepCoroutines();
 			foreach (GameObject go in all.ToArray())
 				if (!go.destroyed && !go.IsTemplate() && go.activeInHierarchy)
 					foreach (Component c in go.components.ToArray())
 						if (!c.destroyed && (!(c is Behaviour b) || b.enabled))
 							c.Advance(_dt);
-			foreach (MonoBehaviour mb in Live())
-				if (mb.started && mb.live)
-					Call(mb, "LateUpdate");
+			CallAll("LateUpdate");
 			guiRecord = new List<GuiEntry>();
 			GUI.clickUsed = false;
 			int d;
@@ -142,6 +136,14 @@ namespace UnityEngine
 						if (c is MonoBehaviour mb && mb.live && !mb.destroyed)
 							l.Add(mb);
 			return l;
+		}
+
+		// a per-frame call to every started behaviour that is still live when its turn comes
+		static void CallAll(string _name)
+		{
+			foreach (MonoBehaviour mb in Live())
+				if (mb.started && mb.live)
+					Call(mb, _name);
 		}
 
 		static void CallStarts()
