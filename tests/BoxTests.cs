@@ -5,7 +5,6 @@ using Xunit;
 // box care, cleaning and animal touches (jobs 6, 7, 8), played after the tutorial
 public class BoxTests
 {
-	static AnimalBox Box(int _i) { return ParkManager.instance.houses[0].boxes[_i]; }
 
 	// a count of ActionCounter as the savegame holds it
 	static int Count(ActionType _a)
@@ -25,7 +24,7 @@ public class BoxTests
 		Play p = new Play().Tutored();
 		p.Run("tap " + p.Gui("hud_btn_back"), "wait 3");
 		p.Run("tap " + p.Where("box_squirrel_0"), "wait 8");
-		Assert.Equal(Box(0), ParkManager.actAnimalBox);
+		Assert.Equal(Play.Box(0), ParkManager.actAnimalBox);
 		return p;
 	}
 
@@ -33,7 +32,7 @@ public class BoxTests
 	public void ItemsFillTheirEquipmentOnceAndDecoTakesItsSpot()
 	{
 		Play p = InBox0();
-		BoxEquipment[] eq = Box(0).equipments;
+		BoxEquipment[] eq = Play.Box(0).equipments;
 		int xp = Progress.xp, food = Count(ActionType.giveFood), litter = eq[2].charge;
 		p.Run("drag " + p.Gui("item_water") + " " + p.Where("box_squirrel_0/eq_water"), "wait 1");
 		p.Run("drag " + p.Gui("item_litter") + " " + p.Where("box_squirrel_0/eq_water"), "wait 1");
@@ -58,7 +57,7 @@ public class BoxTests
 	public void SnackAndTheRightMedicationGoToTheAnimalTheWrongOneIsRefused()
 	{
 		Play p = InBox0();
-		Animal a = Box(0).animal;
+		Animal a = Play.Box(0).animal;
 		p.Run("drag " + p.Gui("item_snack") + " " + p.Where("box_squirrel_0/animal_squirrel(Clone)"), "wait 3");
 		Assert.Equal(1, a.numSnacks);
 		Assert.Equal(1, Count(ActionType.giveSnack));
@@ -66,7 +65,7 @@ public class BoxTests
 		p.Run("drag " + p.Gui("item_pill") + " " + p.Where("box_squirrel_0/animal_squirrel(Clone)"), "wait 3");
 		Assert.Equal(1, a.affliction);
 		Assert.Equal(0, a.numMedication);
-		Assert.False(Box(0).IsActionDone(ActionType.giveMedication));
+		Assert.False(Play.Box(0).IsActionDone(ActionType.giveMedication));
 		p.Run("drag " + p.Gui("item_bandage") + " " + p.Where("box_squirrel_0/animal_squirrel(Clone)"), "wait 3");
 		Assert.Equal(-1, a.affliction);
 		Assert.Equal(1f, a.health);
@@ -78,16 +77,16 @@ public class BoxTests
 	public void SweepThenHoseMakeTheEmptyBoxClean()
 	{
 		Play p = new Play().Tutored();
-		AnimalBox b = Box(1);
+		AnimalBox b = Play.Box(1);
 		Assert.Equal(b, ParkManager.actAnimalBox);
 		Assert.Null(b.animal);
 		Assert.False(b.cleaned);
-		int[] d = (p.Where("box_squirrel_1/dirt_0") + " " + p.Where("box_squirrel_1/dirt_1")).Split(' ').Select(int.Parse).ToArray();
+		int[] d = p.Pair("dirt");
 		string dirt = (d[0] - 50) + " " + d[1] + " " + (d[2] + 50) + " " + d[3], back = (d[2] + 50) + " " + d[3] + " " + (d[0] - 50) + " " + d[1];
 		// washing waits for the sweep
 		p.Run("drag " + dirt, "wait 1");
 		Assert.True(!b.cleaned && b.dirt.All(x => x.gameObject.activeSelf && x.charge == 1f));
-		int[] l = (p.Where("box_squirrel_1/litter_0") + " " + p.Where("box_squirrel_1/litter_1")).Split(' ').Select(int.Parse).ToArray();
+		int[] l = p.Pair("litter");
 		p.Run("drag " + (l[0] - 60) + " " + l[1] + " " + (l[2] + 30) + " " + l[3], "wait 2");
 		Assert.Equal(1, Count(ActionType.sweepBox));
 		Assert.Equal(-1, b.GetLitterCharge());
@@ -120,7 +119,7 @@ public class BoxTests
 	public void AnimalWalksAndComesToTheReadyPositionWhenItsBoxOpens()
 	{
 		Play p = new Play().Tutored();
-		AnimalBox b = Box(0);
+		AnimalBox b = Play.Box(0);
 		var seen = new System.Collections.Generic.HashSet<BoxPosition>();
 		for (int i = 0; i < 30; i++)
 		{

@@ -5,33 +5,17 @@ using Xunit;
 // the park's loop played from the host: adoption, the day, progress, achievements, deco shop, store
 public class EconomyTests
 {
-	static void Drag(Play _p, string _from, string _to) { _p.Run("drag " + _from + " " + _to, "wait 1"); }
-	static AnimalBox Box(int _i) { return ParkManager.instance.houses[0].boxes[_i]; }
-	static int[] Pair(Play _p, string _n) { return (_p.Where("box_squirrel_1/" + _n + "_0") + " " + _p.Where("box_squirrel_1/" + _n + "_1")).Split(' ').Select(int.Parse).ToArray(); }
-
-	// box 0's animal gets water, litter and its bandage: it is healthy now
-	static void Care(Play _p)
-	{
-		_p.Tap("hud_btn_back");
-		_p.Run("tap " + _p.Where("box_squirrel_0"), "wait 3");
-		Drag(_p, _p.Gui("item_water"), _p.Where("box_squirrel_0/eq_water"));
-		Drag(_p, _p.Gui("item_litter"), _p.Where("box_squirrel_0/eq_litter"));
-		_p.Tap("tab_med");
-		Drag(_p, _p.Gui("item_bandage"), _p.Where("box_squirrel_0/animal_squirrel(Clone)"));
-		Assert.True(ParkManager.AnimalReadyForAdoption(Box(0).animal));
-	}
-
 	[Fact]
 	public void AHealthyAnimalsRequestIsDeclinedOrPaysItsGoldAndEmptiesTheBox()
 	{
 		Play p = new Play().Tutored();
-		Care(p);
+		p.Care();
 		p.Run("wait 30");
 		p.Tap("hud_btn_zoo");
-		Assert.Contains(Box(0).animal.animalName, p.Run("screen"));
+		Assert.Contains(Play.Box(0).animal.animalName, p.Run("screen"));
 		p.Tap("hud_adoption_no");
 		Assert.False(ParkManager.IsRequestActive());
-		Assert.NotNull(Box(0).animal);
+		Assert.NotNull(Play.Box(0).animal);
 		Assert.Contains("Action: adoptionDenied", p.log);
 
 		p.Run("wait 45");
@@ -39,8 +23,8 @@ public class EconomyTests
 		p.Tap("hud_btn_zoo");
 		p.Tap("hud_adoption_yes");
 		Assert.Equal(coins + 100, Store.IngameStore.coins);
-		Assert.Null(Box(0).animal);
-		Assert.False(Box(0).cleaned);
+		Assert.Null(Play.Box(0).animal);
+		Assert.False(Play.Box(0).cleaned);
 	}
 
 	// the locked skunk house's box must not keep the day from ending
@@ -48,19 +32,16 @@ public class EconomyTests
 	public void ClockoutIsRefusedWithTheReasonUntilEveryBoxIsDoneThenPaysTheDay()
 	{
 		Play p = new Play().Tutored();
-		Care(p);
+		p.Care();
 		p.Run("wait 590");
 		p.Tap("hud_btn_clockout");
 		Assert.Contains("Some empty boxes still need cleaning.", p.Run("screen"));
-		Assert.True(Box(1).todoMarker.activeSelf);
+		Assert.True(Play.Box(1).todoMarker.activeSelf);
 		p.Tap("hud_tutor_close");
 
-		p.Tap("hud_btn_back");
-		p.Run("tap " + p.Where("box_squirrel_1"), "wait 3");
-		int[] l = Pair(p, "litter"), d = Pair(p, "dirt");
-		p.Run($"drag {l[0] - 60} {l[1]} {l[2] + 50} {l[3]}", "wait 1", $"drag {d[0] - 60} {d[1]} {d[2] + 50} {d[3]}", "wait 1", $"drag {d[2] + 50} {d[3]} {d[0] - 60} {d[1]}", "wait 1");
-		Assert.True(Box(1).cleaned);
-		Animal a = Box(0).animal;
+		p.Clean();
+		Assert.True(Play.Box(1).cleaned);
+		Animal a = Play.Box(0).animal;
 		float weight = a.weight, wellness = a.wellness;
 		int coins = Store.IngameStore.coins, xp = Progress.xp;
 		p.Tap("hud_btn_clockout");

@@ -75,6 +75,38 @@ public class Play
 		return this;
 	}
 
+	public static AnimalBox Box(int _i)
+	{
+		return ParkManager.instance.houses[0].boxes[_i];
+	}
+
+	// screen positions of box 1's <name>_0 and <name>_1: x0 y0 x1 y1
+	public int[] Pair(string _name)
+	{
+		return (Where("box_squirrel_1/" + _name + "_0") + " " + Where("box_squirrel_1/" + _name + "_1")).Split(' ').Select(int.Parse).ToArray();
+	}
+
+	// box 0's animal gets water, litter and its bandage: it is healthy now
+	public void Care()
+	{
+		Tap("hud_btn_back");
+		Run("tap " + Where("box_squirrel_0"), "wait 3");
+		Run("drag " + Gui("item_water") + " " + Where("box_squirrel_0/eq_water"), "wait 1");
+		Run("drag " + Gui("item_litter") + " " + Where("box_squirrel_0/eq_litter"), "wait 1");
+		Tap("tab_med");
+		Run("drag " + Gui("item_bandage") + " " + Where("box_squirrel_0/animal_squirrel(Clone)"), "wait 1");
+		Assert.True(ParkManager.AnimalReadyForAdoption(Box(0).animal));
+	}
+
+	// box 1, emptied by the tutorial's adoption, is entered, swept and hosed both ways
+	public void Clean()
+	{
+		Tap("hud_btn_back");
+		Run("tap " + Where("box_squirrel_1"), "wait 3");
+		int[] l = Pair("litter"), d = Pair("dirt");
+		Run($"drag {l[0] - 60} {l[1]} {l[2] + 50} {l[3]}", "wait 1", $"drag {d[0] - 60} {d[1]} {d[2] + 50} {d[3]}", "wait 1", $"drag {d[2] + 50} {d[3]} {d[0] - 60} {d[1]}", "wait 1");
+	}
+
 	// a new game's tutorial played through the screen up to the adoption's yes: the level-up popup is up
 	public Play ToLevelup()
 	{

@@ -7,7 +7,6 @@ using Xunit;
 public class PlayTests
 {
 	static bool Drawn(string _text) { return Engine.guiRecord.Any(g => g.text == _text); }
-	static AnimalBox Box(int _i) { return ParkManager.instance.houses[0].boxes[_i]; }
 
 	static void Near(string _a, string _b)
 	{
@@ -43,7 +42,7 @@ public class PlayTests
 	public void NewGameSavesAndRestoresTheWholePark()
 	{
 		Play p = new Play().ToPlay();
-		Assert.Equal(AnimalData.instance.specialAnimals[1].name, Box(0).animal.animalName);
+		Assert.Equal(AnimalData.instance.specialAnimals[1].name, Play.Box(0).animal.animalName);
 		Assert.Equal(1, DayManager.numDays);
 		Assert.Equal(0, Tutorial.actState);
 		PlayTutorial(true, p);
@@ -105,7 +104,7 @@ public class PlayTests
 		p.Tap("hud_btn_transporter", 3f);
 		p.Gui(AnimalData.instance.specialAnimals[0].name);
 		p.Tap("hud_close", 2f);
-		Assert.Equal(AnimalData.instance.specialAnimals[0].name, Box(1).animal.animalName);
+		Assert.Equal(AnimalData.instance.specialAnimals[0].name, Play.Box(1).animal.animalName);
 		Assert.Equal(5, Tutorial.actState);
 		Assert.True(ParkManager.IsRequestActive());
 		p.Tap("hud_tutor_close", 1.5f);
