@@ -51,14 +51,41 @@ public class HudTests
 		p.Run("wait 1");
 		Assert.Contains("hud_btn_shop", p.Run("screen"));
 		p.Call(() => CrossPromoWrapper.Show(true));
-		p.Run("wait 1");
+		p.Run("click crossPromoNews", "wait 1");
 		Assert.DoesNotContain("hud_btn_shop", p.Run("screen"));
 		p.Run("tap " + At(HUD.GetButtonCenter(TutorialTarget.btnShop)), "wait 1");
 		Assert.False(HUD.IsPopupActive());
-		p.Call(() => CrossPromoWrapper.Show(false));
-		p.Run("wait 1");
+		p.Run("click crossPromoClose", "wait 1");
 		p.Tap("hud_btn_shop");
 		Assert.Contains("Deco shop", p.Run("screen"));
+	}
+
+	[Fact]
+	public void TheStartScreensStoreButtonOpensTheStoreAndTheOpenPromotionHoldsThePlayButton()
+	{
+		Play p = new Play();
+		p.Run("wait 8", "click btnStoreStart");
+		Assert.Equal(Store.IngameStoreUI.StoreState.store, Store.IngameStoreUI.state);
+		p.Run("click btnStoreClose", "wait 2", "click crossPromoNews");
+		Assert.True(FocusManager.locked);
+		p.Run("tap " + p.Gui("hud_start_play"), "wait 2");
+		Assert.Equal(Game.GameState.start, Game.state);
+		p.Run("click crossPromoClose", "tap " + p.Gui("hud_start_play"), "wait 2");
+		Assert.Equal(Game.GameState.ingame, Game.state);
+	}
+
+	[Fact]
+	public void ATapThroughTheOpenStoreEntersNoBox()
+	{
+		Play p = new Play().Tutored();
+		p.Tap("hud_btn_back");
+		p.Run("tap " + p.Where("box_skunk_0"), "wait 1");
+		Assert.True(HUD.IsStoreVisible());
+		string box = "tap " + p.Where("box_squirrel_1");
+		p.Run(box, "wait 3");
+		Assert.Null(ParkManager.actAnimalBox);
+		p.Run("click btnStoreClose", "wait 2", box, "wait 3");
+		Assert.Equal("box_squirrel_1", ParkManager.actAnimalBox.name);
 	}
 
 	// the map button lies over the locked skunk house's box: the tap opens the map only

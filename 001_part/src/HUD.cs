@@ -193,11 +193,7 @@ public class HUD : MonoBehaviour {
 	private void Press(Btn _id, int _index) {
 		pressed = _id;
 		pressedIndex = _index;
-		// the cross promotion holds the lock on the start screen, so its buttons act at once
-		if(Game.state == Game.GameState.start)
-			OnGetFocus();
-		else
-			FocusManager.RequestFocus(gameObject);
+		FocusManager.RequestFocus(gameObject);
 	}
 
 	public void OnGetFocus() {
@@ -341,6 +337,7 @@ public class HUD : MonoBehaviour {
 
 	private void OnStoreVisibility(bool _visible) {
 		storeVisible = _visible;
+		FocusManager.Lock(_visible);
 	}
 
 	private void OnLocked(bool _locked) {

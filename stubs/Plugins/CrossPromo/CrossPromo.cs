@@ -1,5 +1,6 @@
-// Stand-in for the cross promotion plugin: showing takes the input lock through the game's callbacks, the banner is a blank placeholder.
+// Stand-in for the cross promotion plugin: its start button opens the promotion, which holds the input lock through the game's callbacks; the banner is a blank placeholder.
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace CrossPromo
 {
@@ -32,27 +33,56 @@ namespace CrossPromo
 	public static class CrossPromo
 	{
 		static Options options;
-		static bool shown;
+		static GameObject btnNews, btnClose;
 
 		public static void Init(Options _options)
 		{
 			options = _options;
-			shown = false;
 			Debug.Log("CrossPromo: Init " + _options.platform + " " + _options.id);
 		}
 
-		// show asks for the lock and shows once it is granted; hide gives it back
+		// show shows the promotion's start button; hide hides it and closes the promotion
 		public static void SetState(State _state)
 		{
 			if (options == null)
 				return;
-			if (_state == State.show && !shown)
-				options.requestFocusCallback(() => shown = true);
-			else if (_state == State.hide && shown)
+			if (btnNews == null)
 			{
-				shown = false;
-				options.releaseFocusCallback();
+				btnNews = NewButton("crossPromoNews", OnNews);
+				Text t = btnNews.AddComponent<Text>();
+				t.text = options.textStartButton;
+				t.font = options.fontStartButton;
+				btnClose = NewButton("crossPromoClose", Close);
 			}
+			btnNews.SetActive(_state == State.show);
+			if (_state == State.hide)
+				Close();
+		}
+
+		static GameObject NewButton(string _name, UnityEngine.Events.UnityAction _onClick)
+		{
+			GameObject g = new GameObject(_name);
+			g.AddComponent<Button>().onClick.AddListener(_onClick);
+			g.SetActive(false);
+			return g;
+		}
+
+		// the start button asks for the lock; the promotion opens once it is granted
+		static void OnNews()
+		{
+			if (btnClose.activeSelf)
+				return;
+			Debug.Log("CrossPromo: open, requesting the lock");
+			options.requestFocusCallback(() => btnClose.SetActive(true));
+		}
+
+		static void Close()
+		{
+			if (!btnClose.activeSelf)
+				return;
+			btnClose.SetActive(false);
+			Debug.Log("CrossPromo: closed, releasing the lock");
+			options.releaseFocusCallback();
 		}
 
 		public static void LoadSingleBanner(ref Texture2D _banner, ref string _link)
