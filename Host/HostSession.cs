@@ -19,8 +19,8 @@ public class HostSession
 
 	Vector2 mouse;
 
-	// a fresh start of the player: data folder, engine settings, scenes 0..2, scene 0 loaded
-	public HostSession(string _dataDir)
+	// a fresh start of the player: data folder, engine settings, scenes 0..3, scene _scene loaded
+	public HostSession(string _dataDir, int _scene = 0)
 	{
 		Directory.CreateDirectory(_dataDir);
 		Application.persistentDataPath = Path.GetFullPath(_dataDir);
@@ -32,8 +32,9 @@ public class HostSession
 		Screen.width = 1024;
 		Screen.height = 768;
 		QualitySettings.names = new[] { "low", "medium", "high" };
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		Scenes.Register();
-		Engine.LoadScene(0);
+		Engine.LoadScene(_scene);
 	}
 
 	// runs one command line; returns what it prints (the game's log goes to standard output)
@@ -82,7 +83,13 @@ public class HostSession
 				return "no object " + a[1] + "\n";
 			Vector3 p = Camera.main.WorldToScreenPoint(o.transform.position);
 			return string.Format(CultureInfo.InvariantCulture, "{0} {1:0} {2:0}\n", a[1], p.x, UnityEngine.Screen.height - p.y);
+		case "network":
+			Application.internetReachability = a[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+			Idle(1);
+			break;
 		case "quit":
+			// a phone pauses an app before it ends
+			Engine.SendApplicationPause(true);
 			quit = true;
 			break;
 		default:

@@ -296,8 +296,6 @@ public static partial class Scenes
 		Add<ShadowMover>(Obj("Shadow"), s => { s.transformDog = dog.transform; s.transformDogBack = Obj("dog_back", dog, 0f, 0f, -0.5f).transform; });
 		Obj("projector", null, 4f, 5f, -2f, 90f).With<Projector>();
 		Collider(Obj("signpost", null, -3f, 0f, -3f).With<ClickBehaviorZoomTo>(), layerClick, 1f, 2f, 1f, 1f);
-		Add<RateMyApp>(Obj("RateMyApp"), r => { r.appIdFreeGoogle = "host.park.free"; r.appIdFullGoogle = "host.park.full"; });
-		Obj("RateMyAppPluginTester").With<RateMyAppPluginTester>();
 		Add<Facebook>(Obj("Facebook"), f => { f.urlApp = "fb://page/park"; f.urlBrowser = "https://facebook.example.com/park"; });
 		Obj("ScreenshotTool").With<ScreenshotTool>();
 		GameObject ambience = Obj("Ambience");

@@ -1,4 +1,4 @@
-// The host's part (stands in for Unity's player): `dotnet run --project Host [--data DIR]` starts the game and reads commands from standard input.
+// The host's part (stands in for Unity's player): `dotnet run --project Host [--data DIR] [--scene N]` starts the game and reads commands from standard input.
 using System;
 using System.IO;
 
@@ -7,10 +7,13 @@ static class Program
 	static int Main(string[] _args)
 	{
 		string data = Path.Combine(HostSession.root, "Host", "data");
+		int scene = 0;
 		for (int i = 0; i + 1 < _args.Length; i++)
 			if (_args[i] == "--data")
 				data = _args[++i];
-		HostSession session = new HostSession(data);
+			else if (_args[i] == "--scene")
+				scene = int.Parse(_args[++i]);
+		HostSession session = new HostSession(data, scene);
 		string line;
 		while (!session.quit && (line = Console.ReadLine()) != null)
 		{
@@ -23,6 +26,8 @@ static class Program
 				Console.WriteLine("host: " + e);
 			}
 		}
+		if (!session.quit)
+			session.Execute("quit");
 		return 0;
 	}
 }

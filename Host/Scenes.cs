@@ -1,4 +1,4 @@
-// The host's part (stands in for the editor's scenes): scenes 0 (quality) and 1 (intro), scene 2's managers with their inspector values, and the builders' helpers.
+// The host's part (stands in for the editor's scenes): scenes 0 (quality), 1 (intro) and 3 (the rate tester), scene 2's managers with their inspector values, and the builders' helpers.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -13,6 +13,7 @@ public static partial class Scenes
 		Engine.RegisterScene(0, () => Add<QualitySetter>(Obj("QualitySetter")));
 		Engine.RegisterScene(1, BuildIntro);
 		Engine.RegisterScene(2, BuildPark);
+		Engine.RegisterScene(3, BuildRateTester);
 	}
 
 	// ---- helpers ----
@@ -94,6 +95,14 @@ public static partial class Scenes
 			});
 		});
 		Add<TapRecognizer>(g);	// after Intro, whose OnDisable looks it up when the scene is left
+	}
+
+	// ---- scene 3: the debug rate tester, whose button would cover the game's screens ----
+
+	static void BuildRateTester()
+	{
+		Add<RateMyApp>(Obj("RateMyApp"), r => { r.appIdFreeGoogle = "host.park.free"; r.appIdFullGoogle = "host.park.full"; });
+		Obj("RateMyAppPluginTester").With<RateMyAppPluginTester>();
 	}
 
 	// ---- scene 2: the park ----
@@ -216,7 +225,7 @@ public static partial class Scenes
 		return new[] {
 			new TutState { loca = "TUT_WELCOME", requiredAction = ActionType.closeTutor, popupDelay = 1f },
 			new TutState { loca = "TUT_FOOD", requiredAction = ActionType.giveFood, highlightedItem = "food", inventoryTab = Inventory.ItemTab.std, target = TutorialTarget.tabFood, popupDelay = 0.5f },
-			new TutState { loca = "TUT_CLIPBOARD", requiredAction = ActionType.closeAnimalStats, target = TutorialTarget.clipboard, popupDelay = 0.5f },
+			new TutState { loca = "TUT_CLIPBOARD", requiredAction = ActionType.closeAnimalStats, target = TutorialTarget.clipboard, popupDelay = 1f },
 			new TutState { loca = "TUT_TRANSPORTER", requiredAction = ActionType.clickTransporter, tutorialAction = TutorialAction.startFirstTransporter, target = TutorialTarget.btnTransporter,
 				inTutorialBox = false, btnBackActive = true, popupDelay = 0.5f },
 			new TutState { requiredAction = ActionType.closeAnimalStats, inTutorialBox = false, btnBackActive = true, popupDelay = 0f },

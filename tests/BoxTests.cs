@@ -29,7 +29,7 @@ public class BoxTests
 	}
 
 	[Fact]
-	public void ItemsFillTheirEquipmentOnceAndDecoTakesItsSpot()
+	public void ItemsFillTheirEquipmentOnceAndDecoTakesItsSpotOnce()
 	{
 		Play p = InBox0();
 		BoxEquipment[] eq = Play.Box(0).equipments;
@@ -48,6 +48,7 @@ public class BoxTests
 		p.Run("drag " + p.Gui("item_deco_nutbowl") + " " + p.Where("box_squirrel_0/eq_food"), "wait 1");
 		Assert.Equal("deco_nutbowl", eq[1].decoID);
 		Assert.Equal(1, eq[1].charge);
+		p.Run("drag " + p.Gui("item_deco_nutbowl") + " " + p.Where("box_squirrel_0/eq_food"), "wait 1");
 		Assert.Equal(1, Count(ActionType.giveDeco));
 		Assert.StartsWith("eq_food", p.Run("where eq_food/deco_nutbowl_model(Clone)"));
 		p.Gui("item_in_use");

@@ -23,6 +23,7 @@ public class HudTests
 		p.Run("wait 8");
 		Assert.Contains("DrawTexture 212 60 600 200 title_en", p.Run("screen"));
 		Assert.Contains("Button btnStoreStart", p.Run("screen"));
+		Assert.DoesNotContain("rate my app", p.Run("screen"));
 		Assert.Contains("OpenURL: http://news.example.com/en", p.Run("tap " + p.Gui("news_en")));
 		p.Run("tap " + p.Gui("hud_start_play"), "wait 2");
 		Assert.Equal(Game.GameState.ingame, Game.state);

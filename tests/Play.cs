@@ -22,10 +22,10 @@ public class Play
 		return root;
 	}
 
-	public Play(string _dataDir = null)
+	public Play(string _dataDir = null, int _scene = 0)
 	{
 		dataDir = _dataDir ?? Path.Combine(runRoot, Guid.NewGuid().ToString("N"));
-		Call(() => session = new HostSession(dataDir));
+		Call(() => session = new HostSession(dataDir, _scene));
 		Engine.Seed(1);
 	}
 
@@ -113,7 +113,7 @@ public class Play
 		ToPlay();
 		Tap("hud_tutor_close");
 		Tap("hud_tutor_close");
-		Run("drag " + Gui("item_food") + " " + Where("box_squirrel_0/eq_food"), "wait 1");
+		Run("drag " + Gui("item_food") + " " + Where("box_squirrel_0/eq_food"), "wait 2");
 		Tap("hud_tutor_close");
 		Run("tap " + Where("box_squirrel_0/clipboard"), "wait 2");
 		Tap("hud_close", 2f);

@@ -20,7 +20,7 @@ public class PlayTests
 		p = p ?? new Play().ToPlay();
 		p.Tap("hud_tutor_close", 2f);
 		p.Tap("hud_tutor_close", 1f);
-		p.Run("drag " + p.Gui("item_food") + " " + p.Where("box_squirrel_0/eq_food"), "wait 1");
+		p.Run("drag " + p.Gui("item_food") + " " + p.Where("box_squirrel_0/eq_food"), "wait 2");
 		p.Tap("hud_tutor_close", 1);
 		p.Run("tap " + p.Where("box_squirrel_0/clipboard"), "wait 1");
 		p.Tap("hud_close", 2f);
@@ -79,6 +79,35 @@ public class PlayTests
 		Assert.DoesNotContain("Exception", p.log + q.log);
 	}
 
+	// a phone pauses the app before it ends: the day closed before quitting is kept
+	[Fact]
+	public void QuitKeepsTheClosedDay()
+	{
+		Play p = new Play().ToPlay();
+		p.Call(() => { Tutorial.SetState(7); HUD.ShowPopup(PopupType.clockout); });
+		p.Tap("hud_tutor_close");
+		p.Tap("hud_close");
+		int coins = Store.IngameStore.coins;
+		p.Run("quit");
+		new Play(p.dataDir).ToPlay();
+		Assert.Equal(2, DayManager.numDays);
+		Assert.Equal(coins, Store.IngameStore.coins);
+	}
+
+	// on a restart the clipboard step zooms into the box before its marker is placed
+	[Fact]
+	public void ARestartAtTheClipboardStepMarksTheClipboard()
+	{
+		Play p = new Play().ToPlay();
+		p.Tap("hud_tutor_close", 2f);
+		p.Tap("hud_tutor_close", 1f);
+		p.Run("drag " + p.Gui("item_food") + " " + p.Where("box_squirrel_0/eq_food"), "wait 2", "quit");
+		Play q = new Play(p.dataDir).ToPlay();
+		Assert.Equal(2, Tutorial.actState);
+		q.Tap("hud_tutor_close", 1.5f);
+		Near(q.Gui("tutorial_marker"), q.Where("box_squirrel_0/clipboard"));
+	}
+
 	[Fact]
 	public void TutorialRunsFromItsFirstPopupToItsEnd()
 	{
@@ -90,7 +119,7 @@ public class PlayTests
 		Assert.True(Inventory.GetItemData("food").highlight);
 		p.Tap("hud_tutor_close", 1.5f);
 		Near(p.Gui("tutorial_marker"), p.Gui("tab_std_active"));
-		p.Run("drag " + p.Gui("item_food") + " " + p.Where("box_squirrel_0/eq_food"), "wait 1");
+		p.Run("drag " + p.Gui("item_food") + " " + p.Where("box_squirrel_0/eq_food"), "wait 2");
 		Assert.Equal(2, Tutorial.actState);
 		p.Tap("hud_tutor_close", 1.5f);
 		Near(p.Gui("tutorial_marker"), p.Where("box_squirrel_0/clipboard"));

@@ -56,7 +56,8 @@ public class SmallTests
 	[Fact]
 	public void RateMyAppTesterOpensTheReviewPage()
 	{
-		Play p = Park();
+		Play p = new Play(null, 3);
+		p.Run("wait 0.1");
 		string log = p.Run("tap " + p.Gui("rate my app status: click to show rate popup"));
 		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=host.park.free", log);
 		p.Gui("rate my app status: review page opened");
@@ -99,25 +100,19 @@ public class SmallTests
 		bool? called = null;
 		OnlineTester.AddCallback(o => called = o);
 		Assert.True(Obj("online_banner").activeSelf);
-		Assert.False(Obj("offline_hint").activeSelf);
-		try
-		{
-			Application.internetReachability = NetworkReachability.NotReachable;
-			Assert.Contains("OnlineTester: now offline", p.Run("wait 0.1"));
-			Assert.False(called);
-			Assert.False(Obj("online_banner").activeSelf);
-			Assert.Equal("You are offline.", Obj("offline_hint").GetComponent<Text>().text);
-			Assert.True(Obj("offline_hint").activeSelf);
-			Store.IngameStoreUI.Show();
-			string screen = p.Run("wait 1", "screen");
-			Assert.Contains("Text btnBuyText ---", screen);
-			Assert.Contains("Button btnBuy (disabled)", screen);
-			Text header = Obj("storeHeader").GetComponent<Text>();
-			Assert.Equal(LocaManager.GetString("STORE_HEADER"), header.text);
-			Assert.Equal("font_bold", header.font.name);
-		}
-		finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
-		p.Run("wait 0.1");
+		Assert.DoesNotContain("offline_hint", p.Run("screen"));
+		Assert.Contains("OnlineTester: now offline", p.Run("network off"));
+		Assert.False(called);
+		Assert.False(Obj("online_banner").activeSelf);
+		Assert.Contains("Text offline_hint You are offline.", p.Run("screen"));
+		Store.IngameStoreUI.Show();
+		string screen = p.Run("wait 1", "screen");
+		Assert.Contains("Text btnBuyText ---", screen);
+		Assert.Contains("Button btnBuy (disabled)", screen);
+		Text header = Obj("storeHeader").GetComponent<Text>();
+		Assert.Equal(LocaManager.GetString("STORE_HEADER"), header.text);
+		Assert.Equal("font_bold", header.font.name);
+		Assert.DoesNotContain("offline_hint", p.Run("network on", "screen"));
 		Assert.True(called);
 		Assert.True(Obj("online_banner").activeSelf);
 	}

@@ -70,6 +70,11 @@ public class BoxEquipment : MonoBehaviour
 
 		if(Inventory.IsItemTypeDeco(_item.type))
 		{
+			// the decoration already on the spot changes nothing
+			if(decoID == _item.id)
+			{
+				return false;
+			}
 			decoID = _item.id;
 			if(decoObject != null)
 			{
