@@ -116,7 +116,6 @@ public static partial class Scenes
 		Add<FocusManager>(Obj("FocusManager"));
 		Add<Savegame>(Obj("Savegame"), s => { s.savegameName = "park.sav"; s.savegameKey = "host-park-key"; });
 		Add<SeasonManager>(Obj("SeasonManager"), s => s.season = Season.christmas);
-		Add<DropZoneManager>(Obj("DropZoneManager"));
 		Add<Store.IngameStore>(Obj("IngameStore"), s => { s.items = StoreItems(); s.googleBillingFree = "host-billing-key-free"; });
 		BuildStoreUI();
 		BuildCamera();
@@ -124,6 +123,7 @@ public static partial class Scenes
 		GameObject transporter = TransporterPrefab(), fx = ParticlePrefab("fx_stars");
 		AnimalHouse[] houses = { House(AnimalType.squirrel, -8f, 2), House(AnimalType.skunk, 8f, 1) };
 		BuildSmallParts();
+		Add<DropZoneManager>(Obj("DropZoneManager"));	// after the zones: Unity sets no order for their Start calls
 
 		Add<AnimalData>(Obj("AnimalData"), d => {
 			d.afflictions = new[] {

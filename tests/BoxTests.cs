@@ -74,6 +74,35 @@ public class BoxTests
 		Assert.Equal(1, Count(ActionType.heal));
 	}
 
+	// three places for four items: the highlighted snack, scrolled to, is the one to drag
+	[Fact]
+	public void AHighlightedItemShowsItsTabAndIsDraggedWhenScrolled()
+	{
+		Play p = InBox0();
+		Animal a = Play.Box(0).animal;
+		((Inventory)Object.FindObjectOfType(typeof(Inventory))).numEntries = 3;
+		p.Run("tap " + p.Gui("tab_med"), "wait 1");
+		p.Call(() => Inventory.SetHighlight("snack"));
+		p.Run("wait 0.1");
+		p.Run("tap " + p.Gui("arrow_next"), "wait 1");
+		p.Run("drag " + p.Gui("item_snack") + " " + p.Where("box_squirrel_0/animal_squirrel(Clone)"), "wait 3");
+		Assert.Equal(1, a.numSnacks);
+	}
+
+	// a tab tapped while the inventory leaves with the box
+	[Fact]
+	public void ATabTappedAfterLeavingTheBoxLeavesTheFocusFree()
+	{
+		Play p = InBox0();
+		p.Run("tap " + p.Gui("hud_btn_back"));
+		int[] tab = p.Gui("tab_med").Split(' ').Select(int.Parse).ToArray();
+		// the tab moves on by two frames before the finger lifts
+		p.Run("tap " + tab[0] + " " + (tab[1] + 32), "wait 3");
+		Assert.DoesNotContain("Exception", p.log);
+		p.Run("tap " + p.Where("box_squirrel_1"), "wait 3");
+		Assert.Equal(Play.Box(1), ParkManager.actAnimalBox);
+	}
+
 	[Fact]
 	public void SweepThenHoseMakeTheEmptyBoxClean()
 	{

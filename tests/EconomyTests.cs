@@ -127,6 +127,14 @@ public class EconomyTests
 		Assert.Equal(0, Store.IngameStore.coins);
 		p.Run("tap " + p.Where("box_skunk_0"), "wait 3");
 		Assert.Equal("box_skunk_0", ParkManager.actAnimalBox.name);
+		// the list now ends with the bought house; an entry removed leaves the screen
+		Store.IngameStoreUI.Show();
+		Assert.Contains("Text storeEntryText Open every animal house.", p.Run("wait 1", "screen"));
+		p.Call(() => Store.IngameStoreUI.RemoveEntry("house_skunk"));
+		p.Call(() => Store.IngameStoreUI.RemoveEntry("bundle_all"));
+		string s = p.Run("wait 1", "screen");
+		Assert.DoesNotContain("Open every animal house.", s);
+		Assert.Contains("Text storeEntryText Open the skunk house for new animals.", s);
 
 		new Play(p.dataDir).ToPlay();
 		Assert.True(ParkManager.IsAnimalAvailable(AnimalType.skunk));

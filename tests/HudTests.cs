@@ -67,6 +67,12 @@ public class HudTests
 		Play p = new Play();
 		p.Run("wait 8", "click btnStoreStart");
 		Assert.Equal(Store.IngameStoreUI.StoreState.store, Store.IngameStoreUI.state);
+		// opened again before the closed store's hide delay ends, it stays visible
+		p.Run("click btnStoreClose", "wait 0.5");
+		p.Call(() => Store.IngameStoreUI.Show());
+		p.Run("wait 2");
+		Assert.True(HUD.IsStoreVisible());
+		Assert.True(Store.IngameStoreUI.visible);
 		p.Run("click btnStoreClose", "wait 2", "click crossPromoNews");
 		Assert.True(FocusManager.locked);
 		p.Run("tap " + p.Gui("hud_start_play"), "wait 2");

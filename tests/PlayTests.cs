@@ -177,8 +177,11 @@ public class PlayTests
 
 		CamControl cam = CamControl.instance;
 		float x = CamControl.GetPosition().x, h = CamControl.GetPosition().y;
-		p.Run("drag 700 400 300 400", "wait 1");
-		Assert.True(CamControl.GetPosition().x > x + 1f);
+		// the ground under one of the drag's 12 moves, times the sensitivity, is a moving frame's step; the glide adds fewer than 15
+		System.Func<float, float> ground = sx => { Ray r = Camera.main.ScreenPointToRay(new Vector3(sx, 368f, 0f)); return (r.origin - r.origin.y / r.direction.y * r.direction).x; };
+		float g = (ground(500f) - ground(400f)) / 12f;
+		p.Run("drag 500 400 400 400", "wait 2");
+		Assert.InRange(CamControl.GetPosition().x - x, 10f * g * cam.sensitivity, 27f * g * cam.sensitivity);
 		for (int i = 0; i < 5; i++)
 			p.Run("drag 900 400 100 400", "drag 500 100 500 700");
 		p.Run("wait 2");

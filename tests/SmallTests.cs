@@ -17,6 +17,10 @@ public class SmallTests
 	public void SeasonsAnswerForTheDate()
 	{
 		DateTime today = DateTime.Today;
+		// asked before any season manager has set the date
+		new Play();
+		SeasonManager.UpdateDate();
+		Assert.Equal(today.Day, SeasonManager.actDate.day);
 		Play p = Park();
 		Assert.InRange(new DateTime(SeasonManager.actDate.year, SeasonManager.actDate.month, SeasonManager.actDate.day), today, DateTime.Today);
 		Assert.True(SeasonManager.IsSeasonActive(Season.christmas));
@@ -96,9 +100,12 @@ public class SmallTests
 	[Fact]
 	public void OfflineShowsOfflineObjectsAndStoreStrings()
 	{
-		Play p = new Play().ToPlay();
+		Play p = new Play();
+		while (Obj("OnlineTester") == null)
+			p.Run("wait 0.03");
 		bool? called = null;
-		OnlineTester.AddCallback(o => called = o);
+		OnlineTester.AddCallback(o => called = o);	// before the tester's Start
+		p.ToPlay();
 		Assert.True(Obj("online_banner").activeSelf);
 		Assert.DoesNotContain("offline_hint", p.Run("screen"));
 		Assert.Contains("OnlineTester: now offline", p.Run("network off"));
@@ -112,6 +119,11 @@ public class SmallTests
 		Text header = Obj("storeHeader").GetComponent<Text>();
 		Assert.Equal(LocaManager.GetString("STORE_HEADER"), header.text);
 		Assert.Equal("font_bold", header.font.name);
+		// a font id that no set has takes the first set
+		FontManager fonts = (FontManager)UnityEngine.Object.FindObjectOfType(typeof(FontManager));
+		fonts.fontsets = new[] { new FontSet { id = "first", fontStd = new Font("std_1"), fontBold = new Font("bold_1"), fontCounter = new Font("counter_1") }, fonts.fontsets[0] };
+		FontManager.SetLocaChars("abc", "none");
+		Assert.Equal("bold_1", FontManager.GetFont(FontType.bold).name);
 		Assert.DoesNotContain("offline_hint", p.Run("network on", "screen"));
 		Assert.True(called);
 		Assert.True(Obj("online_banner").activeSelf);

@@ -31,4 +31,15 @@ public class StartTests
 		p.Gui("overlay_black");
 		Assert.Contains("Intro: LoadLevel(2)", log + p.Run("wait 0.8"));
 	}
+
+	// an empty slot after the first scene ends the intro there
+	[Fact]
+	public void IntroEndsAtAnEmptySceneSlot()
+	{
+		Play p = new Play();
+		p.Run("wait 0.1");
+		((Intro)Object.FindObjectOfType(typeof(Intro))).introScenes[1] = null;
+		Assert.Contains("Intro: LoadLevel(2)", p.Run("wait 8"));
+		Assert.DoesNotContain("Exception", p.log);
+	}
 }

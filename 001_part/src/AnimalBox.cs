@@ -221,9 +221,9 @@ public class AnimalBox : MonoBehaviour
 
 			for(int i=0; i<equipments.Length; i++)
 			{
-				if(equipments[i].type != BoxEquipmentType.litter ||
-					equipments[i].type != BoxEquipmentType.food ||
-					equipments[i].type != BoxEquipmentType.water)
+				if(equipments[i].type == BoxEquipmentType.litter ||
+					equipments[i].type == BoxEquipmentType.food ||
+					equipments[i].type == BoxEquipmentType.water)
 				{
 					equipments[i].SetCharge(0);
 				}

@@ -49,7 +49,7 @@ public class CamControl : UnityEngine.MonoBehaviour
     private UnityEngine.Vector2 delta;
     private float deltaHeight;
     /// <summary>
-    /// Frame time at which delta was measured; Update divides it by the current frame time.
+    /// Frame time at which delta was measured; Update divides the current frame time by it.
     /// </summary>
     private float deltaBaseTime;
     private bool zoomIn;
@@ -119,15 +119,15 @@ public class CamControl : UnityEngine.MonoBehaviour
             }
 
             // Each axis step is clamped to speedMax times the frame time, so with speedMax.x 50
-            // and a 0.02 s frame the step is at most 1 unit. The Z step is first scaled by
+            // and a 0.02 s frame the step is at most 1 unit. Each step is first scaled by
             // timeFactor: delta measured in a 0.02 s frame and applied in a 0.01 s frame gives a
-            // factor of 2.
+            // factor of 0.5.
             UnityEngine.Vector3 pos = transform.position;
-            float timeFactor = deltaBaseTime / UnityEngine.Time.deltaTime;
+            float timeFactor = UnityEngine.Time.deltaTime / deltaBaseTime;
 
             // compute new position
             UnityEngine.Vector3 posNew = new UnityEngine.Vector3(
-				transform.position.x + UnityEngine.Mathf.Clamp( delta.x, -speedMax.x * UnityEngine.Time.deltaTime, speedMax.x * UnityEngine.Time.deltaTime ),
+				transform.position.x + UnityEngine.Mathf.Clamp( delta.x * timeFactor, -speedMax.x * UnityEngine.Time.deltaTime, speedMax.x * UnityEngine.Time.deltaTime ),
                 transform.position.y,
 				transform.position.z + UnityEngine.Mathf.Clamp( delta.y * timeFactor, -speedMax.y * UnityEngine.Time.deltaTime, speedMax.y * UnityEngine.Time.deltaTime ) );
 
@@ -164,15 +164,14 @@ public class CamControl : UnityEngine.MonoBehaviour
             // height
             posNew.y = UnityEngine.Mathf.Clamp( pos.y - deltaHeight, moveHeight.x, moveHeight.y );
             // A positive deltaHeight lowers the camera, and clearing it means each pinch event
-            // changes the height once. The final position then adds delta again and clamps the
-            // result into moveRect.
+            // changes the height once. The final position is clamped into moveRect.
             deltaHeight = 0f;
 
             // set position
             transform.position = new UnityEngine.Vector3(
-				UnityEngine.Mathf.Clamp( posNew.x + delta.x, moveRect.xMin, moveRect.xMax ),
+				UnityEngine.Mathf.Clamp( posNew.x, moveRect.xMin, moveRect.xMax ),
                 posNew.y,
-				UnityEngine.Mathf.Clamp( posNew.z + delta.y, moveRect.yMin, moveRect.yMax ) );
+				UnityEngine.Mathf.Clamp( posNew.z, moveRect.yMin, moveRect.yMax ) );
         }
         else
         {
@@ -362,8 +361,9 @@ public class CamControl : UnityEngine.MonoBehaviour
     /// <summary>
     /// Each screen point's ray is extended to the y = 0 plane as origin minus (origin.y /
     /// direction.y) times direction. With origin height 10 and direction y -0.5, the factor is -20,
-    /// which means 20 direction lengths forward and reaches y 0. delta is A minus B, so the camera
-    /// moves against the finger and the ground point stays under it.
+    /// which means 20 direction lengths forward and reaches y 0. delta is A minus B times
+    /// sensitivity, so the camera moves against the finger; at sensitivity 1 the ground point stays
+    /// under it.
     /// </summary>
     private void ComputeDelta( UnityEngine.Vector2 _start, UnityEngine.Vector2 _target )
     {
@@ -372,7 +372,6 @@ public class CamControl : UnityEngine.MonoBehaviour
         ray = instance.cam.ScreenPointToRay( new UnityEngine.Vector3( _target.x, _target.y, 0f ) );
         UnityEngine.Vector3 posB = ray.origin - ( ray.origin.y / ray.direction.y ) * ray.direction;
             
-		sensitivity = 1f;
 		delta.x = ( posA.x - posB.x ) * sensitivity;
         delta.y = ( posA.z - posB.z ) * sensitivity;
         deltaBaseTime = UnityEngine.Time.deltaTime;

@@ -39,6 +39,7 @@ public class DayManager : ISavedata {
 			return;
 		
 		float deltaTime = Time.deltaTime;
+		totalPlayTime += deltaTime;
 		
 		if(Tutorial.isActive)
 			return;

@@ -380,7 +380,7 @@ public class DecoShop : IScrollableWindow {
 					styleItem.fixedWidth, styleItem.fixedHeight);
 				categories[i].items[j].rectGroup = new Rect(categories[i].items[j].rect);
 				categories[i].items[j].rectGroup.x = j % 2 == 0 ? pos_item_left : pos_item_right;
-				categories[i].items[j].rectGroup.y = styleBanner.margin.top + styleBanner.fixedHeight + styleBanner.margin.bottom + styleItem.margin.bottom + (j / 2) * styleItem.fixedHeight;
+				categories[i].items[j].rectGroup.y = styleBanner.margin.top + styleBanner.fixedHeight + styleBanner.margin.bottom + styleItem.margin.bottom + (j / 2) * (styleItem.fixedHeight + styleItem.margin.bottom);
 			}
 		}
 		

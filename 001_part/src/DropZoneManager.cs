@@ -28,7 +28,7 @@ public class DropZoneManager : MonoBehaviour {
 	private static DropZoneManager instance;
 	
 	// Use this for initialization
-	void Start () {
+	void Awake () {
 		#if UNITY_EDITOR
 		hideZones = !showZonesInEditor;
 		#else

@@ -160,7 +160,7 @@ public class Intro : MonoBehaviour
 				if( !introScenes[actClip].GetComponent<Animation>().isPlaying )
 				{
 					// last scene ?
-					if( introScenes.Length > (actClip + 1) && introScenes[actClip] != null)
+					if( introScenes.Length > (actClip + 1) && introScenes[actClip + 1] != null)
 					{
 						introScenes[actClip].SetActive(false);
 						actClip ++;

@@ -127,7 +127,7 @@ public class Inventory : ISavedata {
 				
 				if (gesturePosition.x >= itemRects[i].x + inventoryPos.rectCurrent.x && gesturePosition.y >= itemRects[i].y + inventoryPos.rectCurrent.y &&
 				gesturePosition.x <= itemRects[i].xMax + inventoryPos.rectCurrent.x && gesturePosition.y <= itemRects[i].yMax + inventoryPos.rectCurrent.y) {
-					if (!instance.isItemHighlighted || actItems[i].highlight) {
+					if (!instance.isItemHighlighted || actItems[i + offset].highlight) {
 						dragItemIndex = i + offset;
 						FocusManager.RequestFocus(gameObject, FocusPriority.inventoryItem);
 						dragItemPosition = new Vector2(_gesture.Position.x, GuiScaling.realHeight-_gesture.Position.y);
@@ -198,18 +198,19 @@ public class Inventory : ISavedata {
 			else {
 				
 				ItemTab tab = (ItemTab)(selectedButton - 2);
+				AnimalType animal = ParkManager.actAnimalBox != null ? ParkManager.actAnimalBox.animalType : AnimalType.none;
 				
 				if (tab == ItemTab.std && Tutorial.IsAllowedAction(ActionType.inventoryTabStd)) {
 					Reload(tab);
-					Tutorial.OnAction(ActionType.inventoryTabStd, ParkManager.actAnimalBox.animalType);
+					Tutorial.OnAction(ActionType.inventoryTabStd, animal);
 				}
 				else if (tab == ItemTab.med && Tutorial.IsAllowedAction(ActionType.inventoryTabMed)) {
 					Reload(tab);
-					Tutorial.OnAction(ActionType.inventoryTabMed, ParkManager.actAnimalBox.animalType);
+					Tutorial.OnAction(ActionType.inventoryTabMed, animal);
 				}
 				else if (tab == ItemTab.deco && Tutorial.IsAllowedAction(ActionType.inventoryTabDeco)) {
 					Reload(tab);
-					Tutorial.OnAction(ActionType.inventoryTabDeco, ParkManager.actAnimalBox.animalType);
+					Tutorial.OnAction(ActionType.inventoryTabDeco, animal);
 				}
 
 				Game.PlaySound(SoundType.btnTab);
@@ -586,13 +587,14 @@ public class Inventory : ISavedata {
 				case ItemType.deco_food:
 				case ItemType.deco_water:
 				case ItemType.deco_sleep:
+				case ItemType.deco_std:
 					Inventory.Reload(ItemTab.deco);
 				break;
 				case ItemType.water:
 				case ItemType.food:
 				case ItemType.litter:
 				case ItemType.snack:
-					Inventory.Reload(ItemTab.deco);
+					Inventory.Reload(ItemTab.std);
 				break;
 				default:
 					Inventory.Reload(ItemTab.med);

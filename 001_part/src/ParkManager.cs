@@ -191,9 +191,9 @@ public class ParkManager : ISavedata
         }
         else
         {
-            //choose action randomly, uniform distribution regardless of category size, last action is more probable
+            //choose action randomly, weighted by ready animals and free boxes, last action is more probable
             int rnd = Random.Range(0, numFreeBoxes + numAnimalsReady + numTransportersSinceLastRequest + numRequestsSinceLastTransporter);
-            if (rnd < numFreeBoxes + numRequestsSinceLastTransporter)
+            if (rnd < numAnimalsReady + numRequestsSinceLastTransporter)
                 instance.StartRequest(numAnimalsReady);
             else
                 instance.StartTransporter(numFreeBoxes);

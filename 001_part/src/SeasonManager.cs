@@ -56,7 +56,7 @@ public class SeasonManager : MonoBehaviour
 	{
 		GameTime newTime = new GameTime(DateTime.Now);
 
-		if( newTime.day != actDate.day )
+		if( actDate == null || newTime.day != actDate.day )
 		{
 			actDate = newTime;
 		}

@@ -100,7 +100,7 @@ public class Snowglobe : MonoBehaviour
 
 		if( shakeDiff >= minShakeDiff )
 		{
-			emissionRate = Mathf.Clamp(emissionRate + (maxEmissionRate - minEmissionRate) * ((shakeDiff - minShakeDiff) / (maxShakeDiff - minShakeDiff)) * Time.fixedDeltaTime, minEmissionRate, maxEmissionRate);
+			emissionRate = Mathf.Clamp(emissionRate + (maxEmissionRate - minEmissionRate) * (maxShakeDiff > minShakeDiff ? (shakeDiff - minShakeDiff) / (maxShakeDiff - minShakeDiff) : 1f) * Time.fixedDeltaTime, minEmissionRate, maxEmissionRate);
 			Game.SetParticleEmissionRate(pSystem, emissionRate);
 		}
 		else

@@ -115,14 +115,14 @@ public class FlurryHandler : MonoBehaviour
 		if (!flurryActive || !sessionActive)
 			return;
 		
-		sessionActive = false;
-		
 		Dictionary <string, string> dict2 = new Dictionary<string, string>();
 		foreach (var kvp in dict)
 		{
 			dict2.Add (kvp.Key, kvp.Value.ToString());
 		}
 		LogEvent ("Close", dict2);
+		
+		sessionActive = false;
 		
 		// stop session
 		using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
@@ -302,7 +302,7 @@ public class FlurryHandler : MonoBehaviour
 					}
 				}
 			}
-			instance.cls_FlurryAgent.CallStatic("logEvent", eventId, jParams);
+			instance.cls_FlurryAgent.CallStatic("logEvent", eventId, jParams, timed);
 		}
 	}
 }

@@ -67,12 +67,13 @@ public class FontManager : MonoBehaviour
 		{
 			if (instance.fontsets[i].id.Equals (fontID))
 			{
-				fontStd = instance.fontsets[i].fontStd;
-				fontBold = instance.fontsets[i].fontBold;
-				fontCounter = instance.fontsets[i].fontCounter;
+				activeSet = i;
                 break;
 			}
 		}
+		fontStd = instance.fontsets[activeSet].fontStd;
+		fontBold = instance.fontsets[activeSet].fontBold;
+		fontCounter = instance.fontsets[activeSet].fontCounter;
 
 		// counter font contains only numbers, make sure these are in the material
 		fontCounter.RequestCharactersInTexture (locaChars + "0123456789");

@@ -16,13 +16,12 @@ public class OnlineTester : MonoBehaviour
 	private void Awake ()
 	{
 		instance = this;
+		callbacks = new List<OnlineStateChangeDelegate>();
 	}
 	
 	
 	private void Start ()
 	{
-		callbacks = new List<OnlineStateChangeDelegate>();
-
 		DontDestroyOnLoad (gameObject);
 
 		CheckOnline (false);

@@ -350,6 +350,13 @@ namespace UnityEngine
 			return c;
 		}
 
+		internal static void StopCoroutines(MonoBehaviour _mb)
+		{
+			foreach (Coroutine c in coroutines)
+				if (c.owner == _mb)
+					c.done = true;
+		}
+
 		static void StepCoroutines()
 		{
 			foreach (Coroutine c in coroutines.ToArray())

@@ -194,6 +194,7 @@ namespace UnityEngine
 		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator _routine) { return Engine.StartCoroutine(this, _routine); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 		public static void print(object _message) { Debug.Log(_message); }
 	}
 

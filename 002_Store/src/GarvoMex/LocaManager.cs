@@ -76,6 +76,8 @@ namespace GarvoMex
 				var xmlNode = (XmlNode) node;
 				var groupName = xmlNode.Name;
 				
+				if (xmlNode.NodeType != XmlNodeType.Element) continue;
+				
 				if (groupName.CompareTo("characterset") == 0)
 				{
 					// save list of characters that the font will most likely need for this language
@@ -283,6 +285,7 @@ namespace GarvoMex
 		{
 			currentLocale = locale;
 			locaGroup.Clear ();
+			usedCharacters = null;
 		}
 		
 		

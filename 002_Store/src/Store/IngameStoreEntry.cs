@@ -18,7 +18,7 @@ public class IngameStoreEntry : MonoBehaviour
    {
       get
       {
-         return button.GetComponent<IngameStoreButton>().id;
+         return button != null ? button.GetComponent<IngameStoreButton>().id : string.Empty;
       }
       set
       {

@@ -170,7 +170,7 @@ namespace Store
             {
                 if (instance.listEntries[i].id.CompareTo (_id) == 0)
                 {
-
+                    Destroy (instance.listEntries[i].gameObject);
                     instance.listEntries.RemoveAt (i);
                     return;
                 }
@@ -275,7 +275,9 @@ namespace Store
 
             if (_state == StoreState.store && IngameStore.StoreVisibilityCallback != null)
             {
+                instance.StopAllCoroutines ();
                 IngameStore.StoreVisibilityCallback (true);
+                visible = true;
             }
         	else if (state == StoreState.store && IngameStore.StoreVisibilityCallback != null)
 				{
