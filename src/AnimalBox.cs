@@ -167,11 +167,11 @@ public class AnimalBox : MonoBehaviour
 				Debug.LogError("AddAnimal: variation "+_data.variation.ToString()+" not found in "+_data.animalType.ToString()+"s");
 				return false;
 			}
-			instanceObject = (GameObject)Instantiate(variations[_data.variation]);
+			instanceObject = Instantiate(variations[_data.variation]);
 		}
 		else
 		{
-			instanceObject = (GameObject)Instantiate(_data.prefab);
+			instanceObject = Instantiate(_data.prefab);
 		}
 
 		if(instanceObject == null)

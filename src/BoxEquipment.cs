@@ -82,7 +82,7 @@ public class BoxEquipment : MonoBehaviour
 			}
 			if(_item.prefab != null)
 			{
-				decoObject = (GameObject)Instantiate(_item.prefab);
+				decoObject = Instantiate(_item.prefab);
 				decoObject.transform.SetParent(transform, false);
 			}
 			if(!_silent)

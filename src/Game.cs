@@ -216,7 +216,7 @@ public class Game : MonoBehaviour
 		for( int i = 0; i < instance.prefabsParticleEffect.Length; ++i )
 		{
 			if( _name.CompareTo(instance.prefabsParticleEffect[i].name) == 0 )
-				 return (GameObject)Instantiate(instance.prefabsParticleEffect[i]);
+				 return Instantiate(instance.prefabsParticleEffect[i]);
 		}
 		Debug.Log("ParticleEffect" + _name + " not found!: ");
 		return null;

@@ -73,13 +73,13 @@ public class Intro : MonoBehaviour
 		if( skipable )
 		{
 			float big, small;
-			big = (Screen.width > Screen.height) ? (float)Screen.width : (float)Screen.height;
-			small = (Screen.width > Screen.height) ? (float)Screen.height : (float)Screen.width;
+			big = (Screen.width > Screen.height) ? Screen.width : Screen.height;
+			small = (Screen.width > Screen.height) ? Screen.height : Screen.width;
 
 			// Fits a 1024x768 reference into the screen: 1920x1080 gives min(1080/768, 1920/1024)
 			// = 1.40625, so the scaled screen is about 1365x768.
 			fontScaleFactor = ((small / 768) <= (big / 1024)) ? (small / 768) : (big / 1024);
-			scaledScreenWidth = (float)big / fontScaleFactor;
+			scaledScreenWidth = big / fontScaleFactor;
 			scaledScreenHeight = small / fontScaleFactor;
 			fontScaleMatrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(fontScaleFactor, fontScaleFactor, 1));
 
@@ -95,14 +95,14 @@ public class Intro : MonoBehaviour
 
 	void OnEnable()
 	{
-		TapRecognizer tap = (TapRecognizer)GetComponent<TapRecognizer>();
+		TapRecognizer tap = GetComponent<TapRecognizer>();
 		// Needs a TapRecognizer on the same object; OnDisable removes the same handler again.
 		tap.OnGesture += OnTap;
 	}
 
 	void OnDisable()
 	{
-		TapRecognizer tap = (TapRecognizer)GetComponent<TapRecognizer>();
+		TapRecognizer tap = GetComponent<TapRecognizer>();
 		tap.OnGesture -= OnTap;
 	}
 

@@ -910,7 +910,7 @@ public class ParkManager : ISavedata
     private void CreateTransporter(GameObject _prefab, bool _instant) //create 3d transporter with animal
     {
 
-        GameObject go = Instantiate(_prefab) as GameObject;
+        GameObject go = Instantiate(_prefab);
         newAnimal.instance = go.GetComponent<Animal>();
         newAnimal.instance.SetData(newAnimal);
         newAnimal.instance.gameObject.SetActive(false);
@@ -921,7 +921,7 @@ public class ParkManager : ISavedata
             instance.GetComponent<AudioSource>().PlayOneShot(instance.soundTransporter);
         }
 
-        go = Instantiate(prefabTransporter) as GameObject;
+        go = Instantiate(prefabTransporter);
         if (go != null)
         {
             transporter = go.GetComponent<AnimalDelivery>();

@@ -102,7 +102,7 @@ public class Progress : ISavedata
 		}
 
 	// setup steps
-		visibleXp = Mathf.Clamp01((float)xp / (float)instance.GetXpForLevel(level + 1));
+		visibleXp = Mathf.Clamp01((float)xp / instance.GetXpForLevel(level + 1));
 
 		flyingXp.Setup(_xp, pos, instance.wayFlyingXP, instance.timeFlyingXP, instance.styleStar);
 	}
@@ -150,7 +150,7 @@ public class Progress : ISavedata
 				break;
 		}
 
-		visibleXp = Mathf.Clamp01((float)xp / (float)instance.GetXpForLevel(level + 1));
+		visibleXp = Mathf.Clamp01((float)xp / instance.GetXpForLevel(level + 1));
 	}
 
 

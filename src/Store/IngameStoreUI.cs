@@ -140,7 +140,7 @@ namespace Store
                 Debug.LogError ("IngameStore AddEntry: prefab allready deleted");
                 return null;
             }
-            GameObject go = (GameObject)GameObject.Instantiate (instance.entryPrefab);
+            GameObject go = GameObject.Instantiate (instance.entryPrefab);
             go.SetActive (true);
             go.transform.SetParent (instance.panel, false);
             
