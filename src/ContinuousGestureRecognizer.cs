@@ -15,21 +15,21 @@ public abstract class ContinuousGestureRecognizer<T> : GestureRecognizerTS<T> wh
     {
         base.OnStateChanged(sender);
 
-        T gesture = (T)(object)sender;
+        T gesture = (T)sender;
 
         switch (gesture.State)
         {
-            case (GestureRecognitionState.Started):
+            case GestureRecognitionState.Started:
                 {
                     RaiseEvent(gesture);
                     break;
                 }
-            case (GestureRecognitionState.Ended):
+            case GestureRecognitionState.Ended:
                 {
                     RaiseEvent(gesture);
                     break;
                 }
-            case (GestureRecognitionState.Failed):
+            case GestureRecognitionState.Failed:
                 {
                     // Failing straight from Ready means no Started event was raised, so listeners
                     // get no Failed event for a gesture they never saw begin.

@@ -10,7 +10,7 @@ public abstract class DiscreteGestureRecognizer<T> : GestureRecognizerTS<T> wher
     {
         base.OnStateChanged(sender);
 
-        T gesture = (T)(object)sender;
+        T gesture = (T)sender;
 
         if (gesture.State == GestureRecognitionState.Ended)
         {

@@ -18,8 +18,7 @@ public class RateMyAppPluginTester : MonoBehaviour
         // A null or empty status hides the button.
         if (!string.IsNullOrEmpty(message))
         {
-            bool clicked = GUI.Button(new Rect(100, 200, 400, 50), "rate my app status: " + message);
-            if (clicked)
+            if (GUI.Button(new Rect(100, 200, 400, 50), "rate my app status: " + message))
             {
                 RateMyApp rma = (RateMyApp)FindObjectOfType(typeof(RateMyApp));
                 rma.ShowReviewPopup("RateMyAppPluginTester");

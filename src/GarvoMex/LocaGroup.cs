@@ -99,23 +99,21 @@ namespace GarvoMex
 		
 		private void CollectUniqueCharacters (StringBuilder sb, string text)
 		{
-			var ccList = text;
-			
-			for (var i=0; i<ccList.Length; i++)
+			for (var i=0; i<text.Length; i++)
 			{
-				var cc = ccList[i];
-				var flag = true;
+				var cc = text[i];
+				var isNew = true;
 				
 				for (var j=0; j<sb.Length; j++)
 				{
 					if (sb[j] == cc)
 					{
-						flag = false;
+						isNew = false;
 						break;
 					}
 				}
 				
-				if (flag)
+				if (isNew)
 				{
 					sb.Append (cc);
 				}

@@ -34,8 +34,7 @@ namespace GarvoMex
 			xmlDoc.XmlResolver = null;
 			xmlDoc.Load(filename);
 			
-			bool result = ReadXML(xmlDoc);
-			return result;
+			return ReadXML(xmlDoc);
 		}
 		
 		
@@ -57,8 +56,7 @@ namespace GarvoMex
 				xmlDoc.LoadXml(xmlText);
 			}
 			
-			bool result = ReadXML(xmlDoc);
-			return result;
+			return ReadXML(xmlDoc);
 		}
 		
 		
@@ -141,7 +139,7 @@ namespace GarvoMex
 				xmlLanguage.AppendChild (xmlGroup);
 			}
 			
-			// collect all used characters Refresh used character list
+			// collect all used characters
 			usedCharacters = CollectUniqueCharacters();
 
 			// save character set for custom font creation
