@@ -273,7 +273,7 @@ public class CamControl : UnityEngine.MonoBehaviour
     /// </summary>
     public void OnDrag( DragGesture _gesture )
     {
-        if ( !scrollingEnabled || Game.state != Game.GameState.ingame || HUD.IsPopupActive() || Game.state != Game.GameState.ingame )
+        if ( !scrollingEnabled || Game.state != Game.GameState.ingame || HUD.IsPopupActive() )
             return;
         
         if ( _gesture.Phase == ContinuousGesturePhase.Started )
@@ -448,12 +448,12 @@ public class CamControl : UnityEngine.MonoBehaviour
     {
         ParkManager.CamStarts( state, _state );
 
-        // The current pose is saved for the old state only when the previous zoom has finished, so
-        // a pose from halfway through a lerp is never stored.
         if ( _state != CamState.box )
             Inventory.Show( false );
 
         // save old cam position
+        // The current pose is saved for the old state only when the previous zoom has finished, so
+        // a pose from halfway through a lerp is never stored.
         if ( instance.zoomCounter >= 1f )
             instance.savedPositions[ (int)state ].Set( instance.transform.position, instance.transform.rotation, instance.cam.fieldOfView );
 

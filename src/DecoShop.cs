@@ -40,7 +40,7 @@ public class DecoShop : IScrollableWindow {
 	public float bgBuyAlpha = 0.7f;
 	
 	private Rect rectTabBar, rectBanner, rectBought, rectLocked, rectLevel, rectCoin, rectCosts,
-		rectRectConfirm, rectWndConfirm, rectBtnConfirmYes, rectBtnConfirmNo,
+		rectPopupConfirm, rectWndConfirm, rectBtnConfirmYes, rectBtnConfirmNo,
 		rectConfirmPreview, rectConfirmCosts, rectConfirmCoin;
 	private static int selectedTab, selectedItem;
 	private static int newTab, newItem;
@@ -175,7 +175,7 @@ public class DecoShop : IScrollableWindow {
 			GuiScaling.SetScaling(true);
 			
 			GUI.color = Color.white;
-			GUI.BeginGroup(instance.rectRectConfirm);
+			GUI.BeginGroup(instance.rectPopupConfirm);
 			GUI.Label(instance.rectWndConfirm, LocaManager.GetString("BUY_DECO_CONFIRM"), instance.styleWndConfirm);
 			GUI.DrawTexture(instance.rectConfirmPreview, instance.categories[selectedTab].items[selectedItem].icon);
 			GUI.Label(instance.rectConfirmCosts, instance.categories[selectedTab].items[selectedItem].costs.ToString(), instance.styleConfirmCosts);
@@ -267,16 +267,16 @@ public class DecoShop : IScrollableWindow {
 				break;
 			if(tokens[i].Length < 1)
 				continue;
-			string[] tokens2 = tokens[i].Split(new char[] {'|'});
-			for(int j = 0; j < tokens2.Length; j++) {
+			string[] itemTokens = tokens[i].Split(new char[] {'|'});
+			for(int j = 0; j < itemTokens.Length; j++) {
 				if(j >= categories[i].items.Length)
 					break;
-				if(tokens2[j].Length < 1)
+				if(itemTokens[j].Length < 1)
 					continue;
-				categories[i].items[j].bought = tokens2[j][0] == '1';
-				if(tokens2[j].Length < 2)
+				categories[i].items[j].bought = itemTokens[j][0] == '1';
+				if(itemTokens[j].Length < 2)
 					continue;
-				categories[i].items[j].isNew = tokens2[j][1] == '1';
+				categories[i].items[j].isNew = itemTokens[j][1] == '1';
 				if(categories[i].items[j].isNew) {
 					numNew++;
 					categories[i].numNew++;
@@ -394,7 +394,7 @@ public class DecoShop : IScrollableWindow {
 		
 		rectGroup = categories[selectedTab].rectItemGroup;
 		
-		rectRectConfirm = new Rect((GuiScaling.scaledWidth - stylePopupConfirm.fixedWidth) * 0.5f + stylePopupConfirm.margin.left, (GuiScaling.scaledHeight - stylePopupConfirm.fixedHeight) * 0.5f + stylePopupConfirm.margin.top, stylePopupConfirm.fixedWidth, stylePopupConfirm.fixedHeight);
+		rectPopupConfirm = new Rect((GuiScaling.scaledWidth - stylePopupConfirm.fixedWidth) * 0.5f + stylePopupConfirm.margin.left, (GuiScaling.scaledHeight - stylePopupConfirm.fixedHeight) * 0.5f + stylePopupConfirm.margin.top, stylePopupConfirm.fixedWidth, stylePopupConfirm.fixedHeight);
 		rectWndConfirm = new Rect(styleWndConfirm.margin.left, styleWndConfirm.margin.top, styleWndConfirm.fixedWidth, styleWndConfirm.fixedHeight);
 		rectBtnConfirmYes = new Rect(rectWndConfirm.width - styleBtnConfirmYes.margin.right - styleBtnConfirmYes.fixedWidth, rectWndConfirm.height - styleBtnConfirmYes.margin.bottom - styleBtnConfirmYes.fixedHeight, styleBtnConfirmYes.fixedWidth, styleBtnConfirmYes.fixedHeight);
 		rectBtnConfirmNo = new Rect(rectWndConfirm.width - styleBtnConfirmNo.margin.right - styleBtnConfirmNo.fixedWidth, rectWndConfirm.height - styleBtnConfirmNo.margin.bottom - styleBtnConfirmNo.fixedHeight, styleBtnConfirmNo.fixedWidth, styleBtnConfirmNo.fixedHeight);

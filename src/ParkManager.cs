@@ -38,7 +38,7 @@ public class ParkManager : ISavedata
 	void Awake ()
     {
         instance = this;
-        animalAvailable = new bool[12];
+        animalAvailable = new bool[(int)AnimalType.numTypes];
         requestedHouse = requestedBox = -1;
         Savegame.AddClass(this);
 	}
@@ -205,41 +205,41 @@ public class ParkManager : ISavedata
     public static int GetNumPossibleAnimalEvents()
     {
         //count available actions
-        int num = 0;
+        int numEvents = 0;
         for (int n = 0; n < instance.houses.Length; n++)
         {
             for (int i = 0; i < instance.houses[n].boxes.Length; i++)
             {
                 if (IsBoxFree(instance.houses[n].boxes[i]))
                 {
-                    num++;
+                    numEvents++;
                     continue;
                 }
 
                 if (AnimalReadyForAdoption(instance.houses[n].boxes[i].animal))
                 {
-                    num++;
+                    numEvents++;
                 }
             }
         }
-        return num;
+        return numEvents;
     }
 
     public static int GetNumAnimals()
     {
-        int num = 0;
+        int numAnimals = 0;
         for (int n = 0; n < instance.houses.Length; n++)
         {
             for (int i = 0; i < instance.houses[n].boxes.Length; i++)
             {
                 if (instance.houses[n].boxes[i] != null && instance.houses[n].boxes[i].animal != null)
                 {
-                    num++;
+                    numAnimals++;
                     continue;
                 }
             }
         }
-        return num;
+        return numAnimals;
     }
 
     //only wallows, or tutorial event
@@ -660,13 +660,13 @@ public class ParkManager : ISavedata
                                 if (b == null || animalBoxStrings[n].Length <= 0) continue;
                                 b.Reset();
                                 
-                                string[] animals = animalBoxStrings[n].Split('$');
+                                string[] boxParts = animalBoxStrings[n].Split('$');
 
-                                if (animals.Length > 0 )
+                                if (boxParts.Length > 0 )
                                 {
-                                    if (string.IsNullOrEmpty(animals[0])) continue;
+                                    if (string.IsNullOrEmpty(boxParts[0])) continue;
 
-                                    string[] equip = animals[0].Split('&');
+                                    string[] equip = boxParts[0].Split('&');
                                     
                                     for (int i = 0; i < equip.Length - 1; i++)
                                     {
@@ -686,26 +686,26 @@ public class ParkManager : ISavedata
                                     
                                 }
 
-                                if (animals.Length > 1)
+                                if (boxParts.Length > 1)
                                 {
-                                    string[] data2 = animals[1].Split('&');
+                                    string[] animalFields = boxParts[1].Split('&');
 
-                                    if (!string.IsNullOrEmpty(animals[1]))
+                                    if (!string.IsNullOrEmpty(boxParts[1]))
                                     {
                                         AnimalInfo animal = new AnimalInfo();
                                         animal.animalType = b.animalType;
-                                        animal.name = data2[0];
-                                        animal.variation = System.Convert.ToInt32(data2[1]);
-                                        animal.days = System.Convert.ToInt32(data2[2]);
-                                        animal.weight = System.Convert.ToSingle(data2[3]);
-                                        animal.wellness = System.Convert.ToSingle(data2[4]);
-                                        animal.health = System.Convert.ToSingle(data2[5]);
-                                        animal.affliction = System.Convert.ToInt32(data2[6]);
+                                        animal.name = animalFields[0];
+                                        animal.variation = System.Convert.ToInt32(animalFields[1]);
+                                        animal.days = System.Convert.ToInt32(animalFields[2]);
+                                        animal.weight = System.Convert.ToSingle(animalFields[3]);
+                                        animal.wellness = System.Convert.ToSingle(animalFields[4]);
+                                        animal.health = System.Convert.ToSingle(animalFields[5]);
+                                        animal.affliction = System.Convert.ToInt32(animalFields[6]);
 
-                                        if (data2.Length > 8)
+                                        if (animalFields.Length > 8)
                                         {
-                                            animal.numSnacks = System.Convert.ToInt32(data2[7]);
-                                            animal.numMedication = System.Convert.ToInt32(data2[8]);
+                                            animal.numSnacks = System.Convert.ToInt32(animalFields[7]);
+                                            animal.numMedication = System.Convert.ToInt32(animalFields[8]);
                                         }
                                         b.AddAnimal(animal);
                                     }
@@ -714,34 +714,34 @@ public class ParkManager : ISavedata
                         }
                         if (data.Length > 2 && data[2].Length > 1)
                         {
-                            string[] animal = data[2].Split('&');
+                            string[] newAnimalFields = data[2].Split('&');
                             newAnimal = new AnimalInfo();
 
                             try
                             {
-                                newAnimal.animalType = (AnimalType)System.Enum.Parse(typeof(AnimalType), animal[0]);
+                                newAnimal.animalType = (AnimalType)System.Enum.Parse(typeof(AnimalType), newAnimalFields[0]);
                                 if (System.Enum.IsDefined(typeof(AnimalType), newAnimal.animalType))
                                 {
-                                    newAnimal.name = animal[1];
-                                    newAnimal.variation = System.Convert.ToInt32(animal[2]);
-                                    newAnimal.weight = System.Convert.ToSingle(animal[3]);
-                                    newAnimal.wellness = System.Convert.ToSingle(animal[4]);
-                                    newAnimal.health = System.Convert.ToSingle(animal[5]);
-                                    newAnimal.affliction = System.Convert.ToInt32(animal[6]);
-                                    newAnimal.deliveryVar = System.Convert.ToInt32(animal[7]);
+                                    newAnimal.name = newAnimalFields[1];
+                                    newAnimal.variation = System.Convert.ToInt32(newAnimalFields[2]);
+                                    newAnimal.weight = System.Convert.ToSingle(newAnimalFields[3]);
+                                    newAnimal.wellness = System.Convert.ToSingle(newAnimalFields[4]);
+                                    newAnimal.health = System.Convert.ToSingle(newAnimalFields[5]);
+                                    newAnimal.affliction = System.Convert.ToInt32(newAnimalFields[6]);
+                                    newAnimal.deliveryVar = System.Convert.ToInt32(newAnimalFields[7]);
                                     newAnimal.ready = false;
                                     GameObject[] variations = AnimalData.GetVariations(newAnimal.animalType);
                                     CreateTransporter(variations[newAnimal.variation], true);
                                 }
                                 else
                                 {
-                                    Debug.LogError(animal[0] + " is not an underlying value of AnimalType");
+                                    Debug.LogError(newAnimalFields[0] + " is not an underlying value of AnimalType");
                                     newAnimal = null;
                                 }
                             }
                             catch (System.ArgumentException)
                             {
-                                Debug.LogError(animal[0] + " is not a member of AnimalType");
+                                Debug.LogError(newAnimalFields[0] + " is not a member of AnimalType");
                                 newAnimal = null;
                             }
                         }
