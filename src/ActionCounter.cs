@@ -44,13 +44,13 @@ public class AdoptionGold
 [System.Serializable]
 public class SortedEntry
 {
-	public int a;
-	public int i;
+	public int achievementIndex;
+	public int countIndex;
 
-	public SortedEntry(int _a, int _i)
+	public SortedEntry(int _achievementIndex, int _countIndex)
 	{
-		a = _a;
-		i = _i;
+		achievementIndex = _achievementIndex;
+		countIndex = _countIndex;
 	}
 }
 
@@ -116,8 +116,8 @@ public class ActionCounter : IScrollableWindow
 		GUI.BeginGroup(group);
 		for (int i = 0; i < sortedAchievements.Count; i++)
 		{
-			AchievementInfo data = instance.achievements[sortedAchievements[i].a];
-			AchievementCount count = data.counts[sortedAchievements[i].i];
+			AchievementInfo data = instance.achievements[sortedAchievements[i].achievementIndex];
+			AchievementCount count = data.counts[sortedAchievements[i].countIndex];
 
 			if (count.collected)
 			{
@@ -127,8 +127,8 @@ public class ActionCounter : IScrollableWindow
 			{
 				if (GUI.Button(rectsAchievement[i], count.text, instance.stylesBG[1]) && !instance.buttonLocked)
 				{
-					selectedAchievement = sortedAchievements[i].a;
-					selectedIndex = sortedAchievements[i].i;
+					selectedAchievement = sortedAchievements[i].achievementIndex;
+					selectedIndex = sortedAchievements[i].countIndex;
 					FocusManager.RequestFocus(instance.gameObject, FocusPriority.aboveScreen);
 				}
 				GUI.Label(rectsMoney[i], count.reward.ToString(), instance.styleMoney);
@@ -253,7 +253,7 @@ public class ActionCounter : IScrollableWindow
 		{
 			for (int j = 0; j < achievements[i].counts.Length; j++)
 			{
-				savestring += achievements[i].counts[j].collected ? "1" + '-' : "0" + '-';
+				savestring += achievements[i].counts[j].collected ? "1-" : "0-";
 			}
 			if (i + 1 < achievements.Length)
 			{

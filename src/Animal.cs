@@ -162,8 +162,7 @@ public class Animal : MonoBehaviour
 		switch (_item.type)
 		{
 			case ItemType.snack:
-				float f = 0.5f;
-				float factor = Mathf.Pow(f, numSnacks++);
+				float factor = Mathf.Pow(0.5f, numSnacks++);
 				AddWeight(_item.weightBonus);
 				AddWellness(_item.wellnessBonus * factor);
 				animator.SetTrigger("feed");
@@ -294,9 +293,9 @@ public class Animal : MonoBehaviour
 		delayedRotation = 0;
 		targetPos = _target.target.position;
 		targetRot = LimitAngle(_target.target.eulerAngles.y);
-		Vector2 vector = new Vector2(targetPos.x - startPos.x, targetPos.z - startPos.z);
-		vector.Normalize();
-		moveRot = LimitAngle(90f + -Mathf.Atan2(vector.y, vector.x) * 57.29578f);
+		Vector2 direction = new Vector2(targetPos.x - startPos.x, targetPos.z - startPos.z);
+		direction.Normalize();
+		moveRot = LimitAngle(90f - Mathf.Atan2(direction.y, direction.x) * 57.29578f);
 		moveDuration = Vector3.Distance(startPos, targetPos) / moveSpeed;
 		OptimizeMoveAngles(moveDuration);
 		SetBusy();
@@ -455,15 +454,15 @@ public class Animal : MonoBehaviour
 		else
 		{
 			Vector3 prevPos = targetPos;
-			BoxPosition t;
+			BoxPosition nextTarget;
 			do
 			{
 				int i = Random.Range(0, box.boxPositions.Count + 1);
-				t = ((i >= box.boxPositions.Count) ? box.readyPosition : box.boxPositions[i]);
+				nextTarget = i >= box.boxPositions.Count ? box.readyPosition : box.boxPositions[i];
 			}
-			while ((prevPos - t.target.position).sqrMagnitude < 0.1f);
+			while ((prevPos - nextTarget.target.position).sqrMagnitude < 0.1f);
 			busy = false;
-			SetTarget(t);
+			SetTarget(nextTarget);
 		}
 	}
 

@@ -70,7 +70,7 @@ public class AnimalBox : MonoBehaviour
 		get; protected set;
 	}
 
-	int	itemDropLayer = 0;
+	int	itemDropLayerMask = 0;
 	
 	BoxEquipment litter = null;
 
@@ -100,7 +100,7 @@ public class AnimalBox : MonoBehaviour
 			clipboard.SetActive(false);
 		}
 
-		itemDropLayer = 1 << LayerMask.NameToLayer("item_reciever");
+		itemDropLayerMask = 1 << LayerMask.NameToLayer("item_reciever");
 
 		enabled = false;
 		SetTodo(false);
@@ -338,7 +338,7 @@ public class AnimalBox : MonoBehaviour
 
 	public bool OnItemDrop(ItemData _item, Vector2 _position)
 	{
-		GameObject dropObject = ClickRayCast.GetObjectUnderPoint((int)_position.x, (int)_position.y, itemDropLayer);
+		GameObject dropObject = ClickRayCast.GetObjectUnderPoint((int)_position.x, (int)_position.y, itemDropLayerMask);
 		
 		if(dropObject != null)
 		{

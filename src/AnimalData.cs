@@ -70,11 +70,11 @@ public class AnimalData : MonoBehaviour
 		}
 	}
 
-	public static bool IsRightMedication(int _affection, ItemType _item)
+	public static bool IsRightMedication(int _affliction, ItemType _item)
 	{
-		if(_affection < instance.afflictions.Length && _affection >= 0)
+		if(_affliction < instance.afflictions.Length && _affliction >= 0)
 		{
-			return instance.afflictions[_affection].medicationItem == _item;
+			return instance.afflictions[_affliction].medicationItem == _item;
 		}
 		return false;
 	}
@@ -119,17 +119,17 @@ public class AnimalData : MonoBehaviour
 
 	public static int GetAdoptionID(AnimalType _type)
 	{
-		int num = 0;
+		int numTexts = 0;
 		for(int i=0; i<instance.adoptionTexts.Length; i++)
 		{
 			if(instance.adoptionTexts[i].animalType == AnimalType.all ||
 				instance.adoptionTexts[i].animalType == _type)
 			{
-				num++;
+				numTexts++;
 			}
 		}
 
-		int rnd = Random.Range(0, num);
+		int rnd = Random.Range(0, numTexts);
 		for(int i=0; i<instance.adoptionTexts.Length; i++)
 		{
 			if(instance.adoptionTexts[i].animalType == AnimalType.all ||

@@ -44,7 +44,7 @@ public class AnimationEvents : MonoBehaviour
 	
 	private void SetBool(AnimationEvent _event)
 	{
-		animator.SetBool(_event.stringParameter, !(_event.intParameter == 0));
+		animator.SetBool(_event.stringParameter, _event.intParameter != 0);
 	}
 	
 	private void SetFloat(AnimationEvent _event)
