@@ -226,29 +226,29 @@ public class Game : MonoBehaviour
 	{
 		// Unity screen y grows upward; flipping it against realHeight gives GUI coordinates with y
 		// growing downward.
-		Vector2 _v = (Vector2)(Camera.main.WorldToScreenPoint(_pos));
-		_v.y = GuiScaling.realHeight - _v.y;
-		return _v;
+		Vector2 point = Camera.main.WorldToScreenPoint(_pos);
+		point.y = GuiScaling.realHeight - point.y;
+		return point;
 	}
 
 	public static Vector2 WorldToScaledScreenPoint(Vector3 _pos)
 	{
-		Vector2 _v = WorldToScreenPoint(_pos);
-		_v.x /= GuiScaling.factor;
-		_v.y /= GuiScaling.factor;
-		return _v;
+		Vector2 point = WorldToScreenPoint(_pos);
+		point.x /= GuiScaling.factor;
+		point.y /= GuiScaling.factor;
+		return point;
 	}
 
 	public static Vector2 WorldToScaledScreenPoint(Vector3 _pos, Texture2D _tex)
 	{
-		Vector2 _v = WorldToScreenPoint(_pos);
-		_v.x /= GuiScaling.factor;
-		_v.y /= GuiScaling.factor;
+		Vector2 point = WorldToScreenPoint(_pos);
+		point.x /= GuiScaling.factor;
+		point.y /= GuiScaling.factor;
 		// Subtracting half the texture size gives the top-left corner for drawing the texture
 		// centred on the point; e.g. a 64x64 texture at (200,100) starts at (168,68).
-		_v.x -= _tex.width * 0.5f;
-		_v.y -= _tex.height * 0.5f;
-		return _v;
+		point.x -= _tex.width * 0.5f;
+		point.y -= _tex.height * 0.5f;
+		return point;
 	}
 
 	public static AudioSource GetAudio()

@@ -26,7 +26,6 @@ public abstract class IScrollableWindow : ISavedata {
 		
 		scrollingActive = false;
 		dragRecognizer.OnGesture -= OnDrag;
-		scrollingActive = false;
 		buttonLocked = false;
 	}
 	

@@ -39,13 +39,12 @@ public class Intro : MonoBehaviour
 
 		screenOverlay = (ScreenOverlay)GetComponent(typeof(ScreenOverlay));
 
-		// skipable answers
-		int n = PlayerPrefs.GetInt("numStarts");
+		int numStarts = PlayerPrefs.GetInt("numStarts");
 		// numStarts counts app starts in PlayerPrefs; skipping needs an earlier counted start,
 		// e.g. a stored 0 on first run means no skip, and 1 is then stored.
-		skipable = n > 0;
-		++n;
-		PlayerPrefs.SetInt("numStarts",n);
+		skipable = numStarts > 0;
+		++numStarts;
+		PlayerPrefs.SetInt("numStarts",numStarts);
 
 
 

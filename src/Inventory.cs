@@ -331,8 +331,8 @@ public class Inventory : ISavedata {
 				if (actItems[i].highlight) {
 					float factor = Mathf.Sin(highlightCounter);
 					Vector2 offsetVector = new Vector2( itemHighlightFactor * factor * itemRects[i-offset].width, itemHighlightFactor * factor * itemRects[i-offset].height);
-					Rect rect2 = new Rect(itemRects[i-offset].x - 0.5f*offsetVector.x, itemRects[i-offset].y - 0.5f*offsetVector.y, itemRects[i-offset].width + offsetVector.x, itemRects[i-offset].height + offsetVector.y);
-					GUI.DrawTexture(rect2, actItems[i].sprite.texture);
+					Rect pulseRect = new Rect(itemRects[i-offset].x - 0.5f*offsetVector.x, itemRects[i-offset].y - 0.5f*offsetVector.y, itemRects[i-offset].width + offsetVector.x, itemRects[i-offset].height + offsetVector.y);
+					GUI.DrawTexture(pulseRect, actItems[i].sprite.texture);
 				}
 				else {
 					if (isItemHighlighted) {
@@ -486,17 +486,17 @@ public class Inventory : ISavedata {
 		if (_version == 0 || string.IsNullOrEmpty(_in))
 			return;
 
-		string[] items = _in.Split('|');
-		for(int i=0; i<items.Length; i++) {
+		string[] flags = _in.Split('|');
+		for(int i=0; i<flags.Length; i++) {
 			
-			if (i >= this.items.Length)
+			if (i >= items.Length)
 				break;
 			
-			if (items[i].Length < 1)
+			if (flags[i].Length < 1)
 				continue;
 				
-			if (items[i][0] == '1')
-				this.items[i].available = true;
+			if (flags[i][0] == '1')
+				items[i].available = true;
 		}
 	}
 	

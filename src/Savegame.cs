@@ -107,7 +107,7 @@ public class Savegame : MonoBehaviour {
 	
 		Debug.Log("SAVE!!!");
 
-		// 1. Save File in temp.sav (incl. Current Version)
+		// 1. Save File in temp.sv (incl. Current Version)
 		FileInfo filTemp = new FileInfo(Game.GetPath("temp.sv"));
 		RC4Engine rc4 = new RC4Engine(instance.savegameKey);
 

@@ -221,7 +221,7 @@ public class Tutorial : ISavedata
 				}
 			}
 				
-			// requiredAction == none
+			// requiredAction == undef
 			
 			if( isActive && instance.states[actState].requiredAction == ActionType.undef )
 			{

@@ -60,25 +60,25 @@ public class UIpos
 		return fadeState >= 1;
 	}
 
-	// update the element, returns true when movement has finished
+	// update the element, returns true while it is still changing
 	public bool Update()
 	{
-		bool _changed = false;
+		bool changed = false;
 
 		// Example: with fadeSpeed 2 and delayOut 0.5, moving in counts up for 0.75 s; the last
 		// 0.25 s above 1 is the pause before a later switch-off visibly starts.
 		if(  targetOn && fadeState < 1 + delayOut )
 		{
 			fadeState += Time.deltaTime * fadeSpeed;
-			_changed = true;
+			changed = true;
 		}
 		else if( !targetOn && fadeState > -delayIn)
 		{
 			fadeState -= Time.deltaTime * fadeSpeed;
-			_changed = true;
+			changed = true;
 		}
 
-		if( _changed )
+		if( changed )
 		{
 			// While fadeState is inside the delay range, every frame counts as changed, so the
 			// callback can fire on several frames, not just once.
@@ -99,7 +99,7 @@ public class UIpos
 				ComputeCurrentRect();
 		}
 
-		return _changed;
+		return changed;
 	}
 
 	// turn the element on or off
