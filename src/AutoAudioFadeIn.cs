@@ -1,8 +1,10 @@
+using UnityEngine;
+
 /// <summary>
 /// Fades this object's AudioSource from silent to volumeMax linearly over time seconds and then
 /// removes itself; with time 2, the volume is half of volumeMax after one second.
 /// </summary>
-public class AutoAudioFadeIn : UnityEngine.MonoBehaviour
+public class AutoAudioFadeIn : MonoBehaviour
 {
     public float time = 1f;
     public float volumeMax = 1f;
@@ -12,22 +14,22 @@ public class AutoAudioFadeIn : UnityEngine.MonoBehaviour
 
     private void Awake()
     {
-        if ( GetComponent<UnityEngine.AudioSource>() == null )
+        if ( GetComponent<AudioSource>() == null )
             return;
 
         speed = 1f / time;
-        GetComponent<UnityEngine.AudioSource>().volume = 0f;
+        GetComponent<AudioSource>().volume = 0f;
     }
 
     private void Update()
     {
-        counter += UnityEngine.Time.deltaTime * speed;
+        counter += Time.deltaTime * speed;
         if ( counter >= 1f )
         {
-            GetComponent<UnityEngine.AudioSource>().volume = volumeMax;
+            GetComponent<AudioSource>().volume = volumeMax;
             Destroy( this );
         }
         else
-            GetComponent<UnityEngine.AudioSource>().volume = counter * volumeMax;
+            GetComponent<AudioSource>().volume = counter * volumeMax;
     }
 }

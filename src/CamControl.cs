@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// Moves the scene camera in two modes. While scrollingEnabled is true, drag gestures are projected
 /// onto the ground plane as a per-frame offset, and Update clamps that offset, keeps the camera
@@ -7,26 +9,26 @@
 /// decides whether to pick an object or start scrolling. SetState saves the pose of the state being
 /// left and starts a one-second zoom, and ParkManager is told when that zoom ends.
 /// </summary>
-public class CamControl : UnityEngine.MonoBehaviour
+public class CamControl : MonoBehaviour
 {
-    public UnityEngine.Camera cam;
+    public Camera cam;
     public static CamControl instance;
     /// <summary>
     /// Bounds for the camera position: x to xMax limits world X, and y to yMax limits world Z.
     /// </summary>
-    public UnityEngine.Rect moveRect;
+    public Rect moveRect;
     /// <summary>
     /// Lowest (x) and highest (y) allowed camera height.
     /// </summary>
-    public UnityEngine.Vector2 moveHeight;
+    public Vector2 moveHeight;
     public CameraTarget startPosition;
     public float sensitivity = 1.8f;
     public float border = 1f;
     /// <summary>
     /// Largest step per second on each axis taken from delta before the bounds are applied.
     /// </summary>
-    public UnityEngine.Vector2 speedMax = new UnityEngine.Vector2(50f, 50f);
-    public UnityEngine.Vector2 damping = new UnityEngine.Vector2(0.98f, 0.98f);
+    public Vector2 speedMax = new Vector2(50f, 50f);
+    public Vector2 damping = new Vector2(0.98f, 0.98f);
     /// <summary>
     /// Scales a pinch delta into the height change stored in deltaHeight.
     /// </summary>
@@ -46,7 +48,7 @@ public class CamControl : UnityEngine.MonoBehaviour
     /// <summary>
     /// Ground-plane offset per frame: x moves along world X and y moves along world Z.
     /// </summary>
-    private UnityEngine.Vector2 delta;
+    private Vector2 delta;
     private float deltaHeight;
     /// <summary>
     /// Frame time at which delta was measured; Update divides the current frame time by it.
@@ -70,7 +72,7 @@ public class CamControl : UnityEngine.MonoBehaviour
     /// <summary>
     /// Screen point where the last tap or drag began, kept until OnGetFocus decides what it means.
     /// </summary>
-    private UnityEngine.Vector2 inputPos;
+    private Vector2 inputPos;
     /// <summary>
     /// True for a drag start, false for a tap.
     /// </summary>
@@ -108,13 +110,13 @@ public class CamControl : UnityEngine.MonoBehaviour
         if ( scrollingEnabled )
         {
             // check if any movement happens
-            if ( delta.magnitude < 0.005f && UnityEngine.Mathf.Abs( deltaHeight ) < 0.001f )
+            if ( delta.magnitude < 0.005f && Mathf.Abs( deltaHeight ) < 0.001f )
             {
                 // Below the thresholds, motion is cut to zero and the frame returns before the
                 // decay at the end of Update.
                 deltaHeight = 0f;
-                delta = UnityEngine.Vector2.zero;
-                damping = new UnityEngine.Vector2( 0.98f, 0.98f );
+                delta = Vector2.zero;
+                damping = new Vector2( 0.98f, 0.98f );
                 return;
             }
 
@@ -122,14 +124,14 @@ public class CamControl : UnityEngine.MonoBehaviour
             // and a 0.02 s frame the step is at most 1 unit. Each step is first scaled by
             // timeFactor: delta measured in a 0.02 s frame and applied in a 0.01 s frame gives a
             // factor of 0.5.
-            UnityEngine.Vector3 pos = transform.position;
-            float timeFactor = UnityEngine.Time.deltaTime / deltaBaseTime;
+            Vector3 pos = transform.position;
+            float timeFactor = Time.deltaTime / deltaBaseTime;
 
             // compute new position
-            UnityEngine.Vector3 posNew = new UnityEngine.Vector3(
-				transform.position.x + UnityEngine.Mathf.Clamp( delta.x * timeFactor, -speedMax.x * UnityEngine.Time.deltaTime, speedMax.x * UnityEngine.Time.deltaTime ),
+            Vector3 posNew = new Vector3(
+				transform.position.x + Mathf.Clamp( delta.x * timeFactor, -speedMax.x * Time.deltaTime, speedMax.x * Time.deltaTime ),
                 transform.position.y,
-				transform.position.z + UnityEngine.Mathf.Clamp( delta.y * timeFactor, -speedMax.y * UnityEngine.Time.deltaTime, speedMax.y * UnityEngine.Time.deltaTime ) );
+				transform.position.z + Mathf.Clamp( delta.y * timeFactor, -speedMax.y * Time.deltaTime, speedMax.y * Time.deltaTime ) );
 
             // limit right/left
 			if ( posNew.x < moveRect.x )
@@ -162,16 +164,16 @@ public class CamControl : UnityEngine.MonoBehaviour
             }
 
             // height
-            posNew.y = UnityEngine.Mathf.Clamp( pos.y - deltaHeight, moveHeight.x, moveHeight.y );
+            posNew.y = Mathf.Clamp( pos.y - deltaHeight, moveHeight.x, moveHeight.y );
             // A positive deltaHeight lowers the camera, and clearing it means each pinch event
             // changes the height once. The final position is clamped into moveRect.
             deltaHeight = 0f;
 
             // set position
-            transform.position = new UnityEngine.Vector3(
-				UnityEngine.Mathf.Clamp( posNew.x, moveRect.xMin, moveRect.xMax ),
+            transform.position = new Vector3(
+				Mathf.Clamp( posNew.x, moveRect.xMin, moveRect.xMax ),
                 posNew.y,
-				UnityEngine.Mathf.Clamp( posNew.z, moveRect.yMin, moveRect.yMax ) );
+				Mathf.Clamp( posNew.z, moveRect.yMin, moveRect.yMax ) );
         }
         else
         {
@@ -181,7 +183,7 @@ public class CamControl : UnityEngine.MonoBehaviour
             {
                 // zoomSpeed is 1 divided by the duration, so a 1 s zoom ends after about 60 frames
                 // at 60 fps.
-                zoomCounter += zoomSpeed * UnityEngine.Time.deltaTime;
+                zoomCounter += zoomSpeed * Time.deltaTime;
                 if ( zoomCounter >= 1f )
                 {
                     zoomCounter = 1f;
@@ -211,7 +213,7 @@ public class CamControl : UnityEngine.MonoBehaviour
 
         // Exponential decay of the glide: with a 0.02 s frame, delta keeps 96 percent of its size
         // each frame.
-        delta *= 1f - 2f * UnityEngine.Time.deltaTime;
+        delta *= 1f - 2f * Time.deltaTime;
     }
 
     /// <summary>
@@ -291,7 +293,7 @@ public class CamControl : UnityEngine.MonoBehaviour
                 ComputeDelta( _gesture.Position - _gesture.DeltaMove, _gesture.Position );
 
             // pinch emulation for simulator
-            if ( UnityEngine.Input.GetKey( UnityEngine.KeyCode.LeftControl ) )
+            if ( Input.GetKey( KeyCode.LeftControl ) )
                 OnPinch( _gesture.DeltaMove.magnitude );
         }
         else if ( _gesture.Phase == ContinuousGesturePhase.Ended )
@@ -320,7 +322,7 @@ public class CamControl : UnityEngine.MonoBehaviour
             if ( !inputDrag )
             {
                 // The two-argument overload limits hits to layer 8.
-                UnityEngine.GameObject obj = ClickRayCast.GetObjectUnderPoint( (int)inputPos.x, (int)inputPos.y );
+                GameObject obj = ClickRayCast.GetObjectUnderPoint( (int)inputPos.x, (int)inputPos.y );
                 if ( obj != null )
                 {
                     // A delivery vehicle takes precedence over a box. A box is then looked up on
@@ -365,16 +367,16 @@ public class CamControl : UnityEngine.MonoBehaviour
     /// sensitivity, so the camera moves against the finger; at sensitivity 1 the ground point stays
     /// under it.
     /// </summary>
-    private void ComputeDelta( UnityEngine.Vector2 _start, UnityEngine.Vector2 _target )
+    private void ComputeDelta( Vector2 _start, Vector2 _target )
     {
-        UnityEngine.Ray ray = instance.cam.ScreenPointToRay( new UnityEngine.Vector3( _start.x, _start.y, 0f ) );
-        UnityEngine.Vector3 posA = ray.origin - ( ray.origin.y / ray.direction.y ) * ray.direction;
-        ray = instance.cam.ScreenPointToRay( new UnityEngine.Vector3( _target.x, _target.y, 0f ) );
-        UnityEngine.Vector3 posB = ray.origin - ( ray.origin.y / ray.direction.y ) * ray.direction;
+        Ray ray = instance.cam.ScreenPointToRay( new Vector3( _start.x, _start.y, 0f ) );
+        Vector3 posA = ray.origin - ( ray.origin.y / ray.direction.y ) * ray.direction;
+        ray = instance.cam.ScreenPointToRay( new Vector3( _target.x, _target.y, 0f ) );
+        Vector3 posB = ray.origin - ( ray.origin.y / ray.direction.y ) * ray.direction;
             
 		delta.x = ( posA.x - posB.x ) * sensitivity;
         delta.y = ( posA.z - posB.z ) * sensitivity;
-        deltaBaseTime = UnityEngine.Time.deltaTime;
+        deltaBaseTime = Time.deltaTime;
     }
 
     public static void SetStartPosition()
@@ -382,12 +384,12 @@ public class CamControl : UnityEngine.MonoBehaviour
         SetState( CamState.free, instance.startPosition );
     }
 
-    public static UnityEngine.Vector3 GetPosition()
+    public static Vector3 GetPosition()
     {
         return instance.transform.position;
     }
 
-	public static UnityEngine.Transform GetTransform()
+	public static Transform GetTransform()
 	{
 		return instance.transform;
 	}
@@ -399,7 +401,7 @@ public class CamControl : UnityEngine.MonoBehaviour
     {
         scrollingEnabled = _enable;
         if ( !scrollingEnabled )
-            instance.delta = UnityEngine.Vector2.zero;
+            instance.delta = Vector2.zero;
     }
 
     /// <summary>
@@ -461,13 +463,13 @@ public class CamControl : UnityEngine.MonoBehaviour
         if ( _state == CamState.free && _target != null )
         {
             // free scrolling is scroling in one plane
-            UnityEngine.Vector3 pos = _target.transform.position;
+            Vector3 pos = _target.transform.position;
             // For the free state, the saved free height, rotation and fov are kept and only x and
             // z come from the target, so a target at (30, 0, 40) with a saved height of 25 zooms
             // to (30, 25, 40).
             CamControl.ZoomIn( new MovePosition()
             {
-                pos = new UnityEngine.Vector3( pos.x, instance.savedPositions[ (int)_state ].pos.y, pos.z ),
+                pos = new Vector3( pos.x, instance.savedPositions[ (int)_state ].pos.y, pos.z ),
                 fov = instance.savedPositions[ (int)_state ].fov,
                 rot = instance.savedPositions[ (int)_state ].rot
             }, 1f );
@@ -482,15 +484,15 @@ public class CamControl : UnityEngine.MonoBehaviour
             CamControl.ZoomIn( instance.savedPositions[ (int)_state ], 1f );
         }
 
-        UnityEngine.Debug.Log( "CamState: " + _state.ToString() );
+        Debug.Log( "CamState: " + _state.ToString() );
         state = _state;
     }
 
     private void LerpZoom()
     {
-        transform.position = UnityEngine.Vector3.Lerp( zoomStartPos.pos, zoomTargetPos.pos, zoomCounter );
-        transform.rotation = UnityEngine.Quaternion.Lerp( zoomStartPos.rot, zoomTargetPos.rot, zoomCounter );
-        cam.fieldOfView = UnityEngine.Mathf.Lerp( zoomStartPos.fov, zoomTargetPos.fov, zoomCounter );
+        transform.position = Vector3.Lerp( zoomStartPos.pos, zoomTargetPos.pos, zoomCounter );
+        transform.rotation = Quaternion.Lerp( zoomStartPos.rot, zoomTargetPos.rot, zoomCounter );
+        cam.fieldOfView = Mathf.Lerp( zoomStartPos.fov, zoomTargetPos.fov, zoomCounter );
     }
 
     /// <summary>
@@ -506,10 +508,10 @@ public class CamControl : UnityEngine.MonoBehaviour
     {
         // A pinch still pending at the end of the frame cancels the drag glide and frees the
         // scrolling finger, so pinching and scrolling do not run together.
-        if ( UnityEngine.Mathf.Abs( deltaHeight ) > 0.01f )
+        if ( Mathf.Abs( deltaHeight ) > 0.01f )
         {
 
-            delta = UnityEngine.Vector2.zero;
+            delta = Vector2.zero;
             if ( fingerIndex >= 0 )
             {
                 fingerIndex = -1;

@@ -1,7 +1,9 @@
+using UnityEngine;
+
 /// <summary>
 /// Prints a message when it receives OnUserClick, which ClickRayCast sends.
 /// </summary>
-public class ClickBehaviorZoomTo : UnityEngine.MonoBehaviour
+public class ClickBehaviorZoomTo : MonoBehaviour
 {	
     public void OnUserClick()
 	{

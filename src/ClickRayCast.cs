@@ -1,12 +1,14 @@
+using UnityEngine;
+
 /// <summary>
 /// Picks objects by raycasting from the main camera through a screen point, keeping the last hit in
 /// hitInfo. The mouse and touch handlers record the object under the press, and on release they
 /// send OnUserClick to that object if the same object is still under the point.
 /// </summary>
-public class ClickRayCast : UnityEngine.MonoBehaviour
+public class ClickRayCast : MonoBehaviour
 {
-    private static UnityEngine.GameObject downObject;
-    private static UnityEngine.RaycastHit hitInfo;
+    private static GameObject downObject;
+    private static RaycastHit hitInfo;
 
     void Awake()
     {
@@ -14,7 +16,7 @@ public class ClickRayCast : UnityEngine.MonoBehaviour
 
 	public void Update() 
 	{
-		if ( UnityEngine.Input.touchCount > 0 )
+		if ( Input.touchCount > 0 )
 			HandleTouchInput();
 		else
 			HandleMouseInput();
@@ -22,13 +24,13 @@ public class ClickRayCast : UnityEngine.MonoBehaviour
 
     private void HandleMouseInput()
     {
-        if ( UnityEngine.Input.GetMouseButtonDown( 0 ) )
+        if ( Input.GetMouseButtonDown( 0 ) )
         {
-            downObject = GetObjectUnderPoint( (int)UnityEngine.Input.mousePosition.x, (int)UnityEngine.Input.mousePosition.y );
+            downObject = GetObjectUnderPoint( (int)Input.mousePosition.x, (int)Input.mousePosition.y );
         }
-        else if ( UnityEngine.Input.GetMouseButtonUp( 0 ) )
+        else if ( Input.GetMouseButtonUp( 0 ) )
         {
-            UnityEngine.GameObject upObj = GetObjectUnderPoint( (int)UnityEngine.Input.mousePosition.x, (int)UnityEngine.Input.mousePosition.y );
+            GameObject upObj = GetObjectUnderPoint( (int)Input.mousePosition.x, (int)Input.mousePosition.y );
             // If both picks miss, null equals null and OnObjectActivated returns without doing
             // anything.
             if ( upObj == downObject)
@@ -40,18 +42,18 @@ public class ClickRayCast : UnityEngine.MonoBehaviour
 
     private void HandleTouchInput()
     {
-        if ( UnityEngine.Input.touches.Length == 0 )
+        if ( Input.touches.Length == 0 )
             return;
 
         // Only the first touch is followed.
-        UnityEngine.Touch touch = UnityEngine.Input.touches[ 0 ];
-        if ( touch.phase == UnityEngine.TouchPhase.Began )
+        Touch touch = Input.touches[ 0 ];
+        if ( touch.phase == TouchPhase.Began )
         {
             downObject = GetObjectUnderPoint( (int)touch.position.x, (int)touch.position.y );
         }
-        else if ( touch.phase == UnityEngine.TouchPhase.Ended )
+        else if ( touch.phase == TouchPhase.Ended )
         {
-            UnityEngine.GameObject upObj = GetObjectUnderPoint( (int)touch.position.x, (int)touch.position.y );
+            GameObject upObj = GetObjectUnderPoint( (int)touch.position.x, (int)touch.position.y );
             if ( upObj == downObject )
             {
                 OnObjectActivated( upObj );
@@ -59,24 +61,24 @@ public class ClickRayCast : UnityEngine.MonoBehaviour
         }
     }
 
-    private void OnObjectActivated( UnityEngine.GameObject _obj )
+    private void OnObjectActivated( GameObject _obj )
     {
         if ( _obj == null )
             return;
 
-        _obj.SendMessage( "OnUserClick", UnityEngine.SendMessageOptions.DontRequireReceiver );
+        _obj.SendMessage( "OnUserClick", SendMessageOptions.DontRequireReceiver );
     }
 
     /// <summary>
     /// hitInfo is shared and overwritten by every call, so GetHitInfo reflects the latest pick
     /// only.
     /// </summary>
-    public static UnityEngine.GameObject GetObjectUnderPoint( int _x, int _y, int _layerMask )
+    public static GameObject GetObjectUnderPoint( int _x, int _y, int _layerMask )
     {
-        UnityEngine.Ray ray = UnityEngine.Camera.main.ScreenPointToRay( new UnityEngine.Vector3( _x, _y, 0 ) );
+        Ray ray = Camera.main.ScreenPointToRay( new Vector3( _x, _y, 0 ) );
         // Objects farther than 100 units along the ray are not hit.
         float fRayDist = 100;
-        bool isHit = UnityEngine.Physics.Raycast( ray, out hitInfo, fRayDist, _layerMask );
+        bool isHit = Physics.Raycast( ray, out hitInfo, fRayDist, _layerMask );
 
         if ( isHit )
             return hitInfo.collider.gameObject;
@@ -84,18 +86,18 @@ public class ClickRayCast : UnityEngine.MonoBehaviour
         return null;
     }
 
-    public static UnityEngine.GameObject GetObjectUnderPoint( int _x, int _y )
+    public static GameObject GetObjectUnderPoint( int _x, int _y )
     {
         // The bit mask 1 << 8 allows hits on layer 8 only.
         return ClickRayCast.GetObjectUnderPoint( _x, _y, 1 << 8 );
     }
 
-    public static UnityEngine.GameObject GetDownObject()
+    public static GameObject GetDownObject()
     {
         return downObject;
     }
 
-    public static UnityEngine.RaycastHit GetHitInfo()
+    public static RaycastHit GetHitInfo()
     {
         return hitInfo;
     }

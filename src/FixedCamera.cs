@@ -1,8 +1,10 @@
+using UnityEngine;
+
 /// <summary>
 /// Requires a CameraTarget on the same GameObject; Activate and Deactivate take a fade flag.
 /// </summary>
-[ UnityEngine.RequireComponent( typeof( CameraTarget ) ) ]
-public class FixedCamera : UnityEngine.MonoBehaviour 
+[ RequireComponent( typeof( CameraTarget ) ) ]
+public class FixedCamera : MonoBehaviour 
 {
     public void Activate( bool _fade )
     {

@@ -4,13 +4,14 @@
  * them as PNG, writes the file under Application.dataPath plus path with a timestamped name, and
  * restores the camera. Update only sets a flag, and the capture runs in LateUpdate.
  */
+using UnityEngine;
 using System.IO;
 
-public class ScreenshotTool : UnityEngine.MonoBehaviour
+public class ScreenshotTool : MonoBehaviour
 {
     public float fov = 50f;
-    public UnityEngine.Vector2 size = new UnityEngine.Vector2( 2048f, 1152f );
-    public UnityEngine.KeyCode key = UnityEngine.KeyCode.F12;
+    public Vector2 size = new Vector2( 2048f, 1152f );
+    public KeyCode key = KeyCode.F12;
     public string path = "/../../../Screenshots/";
     
     bool screenshot;
@@ -22,7 +23,7 @@ public class ScreenshotTool : UnityEngine.MonoBehaviour
 
     private void Update()
     {
-        if ( UnityEngine.Input.GetKeyDown( key ) )
+        if ( Input.GetKeyDown( key ) )
             screenshot = true;
     }
 
@@ -34,44 +35,44 @@ public class ScreenshotTool : UnityEngine.MonoBehaviour
 
             // The previous aspect and fov are kept so the camera can be restored after the
             // capture.
-            float aspectOld = UnityEngine.Camera.main.aspect;
-            float fovOld = UnityEngine.Camera.main.fieldOfView;
+            float aspectOld = Camera.main.aspect;
+            float fovOld = Camera.main.fieldOfView;
 
 			// set new
-            UnityEngine.Camera.main.aspect = size.x / size.y;
-            UnityEngine.Camera.main.fieldOfView = fov;
+            Camera.main.aspect = size.x / size.y;
+            Camera.main.fieldOfView = fov;
 
 			// The third argument requests a 24-bit depth buffer for the offscreen render.
-			UnityEngine.RenderTexture renderTex = new UnityEngine.RenderTexture( (int)size.x, (int)size.y, 24);
+			RenderTexture renderTex = new RenderTexture( (int)size.x, (int)size.y, 24);
             if( renderTex == null ) 
             { 
-                UnityEngine.Debug.LogError( "Create RenderTexture " + size.x + "x" + size.y + "failed!");
+                Debug.LogError( "Create RenderTexture " + size.x + "x" + size.y + "failed!");
                 return; 
             } 
 			
 			// The camera draws into renderTex instead of the screen for the Render call below.
-			UnityEngine.Camera.main.targetTexture = renderTex;
-			UnityEngine.Texture2D pic = new UnityEngine.Texture2D( (int)size.x, (int)size.y, UnityEngine.TextureFormat.RGB24, false );
+			Camera.main.targetTexture = renderTex;
+			Texture2D pic = new Texture2D( (int)size.x, (int)size.y, TextureFormat.RGB24, false );
 			if ( pic == null ) 
             { 
-                UnityEngine.Debug.LogError( "Create Texture2D " + size.x + "x" + size.y + "failed!" );
+                Debug.LogError( "Create Texture2D " + size.x + "x" + size.y + "failed!" );
                 return; 
             } 
 			
 			// render
-			UnityEngine.Camera.main.Render();
+			Camera.main.Render();
 			
 			// read render texture
-			UnityEngine.RenderTexture.active = renderTex;
+			RenderTexture.active = renderTex;
 			// ReadPixels copies from the active RenderTexture, which is why renderTex is made
 			// active first.
-			pic.ReadPixels( new UnityEngine.Rect( 0, 0, size.x, size.y ), 0, 0 );
+			pic.ReadPixels( new Rect( 0, 0, size.x, size.y ), 0, 0 );
 			
 			// clean up
-			UnityEngine.Camera.main.targetTexture = null;
+			Camera.main.targetTexture = null;
 			// The camera target and the active texture are cleared before renderTex is released,
 			// so nothing keeps using it.
-			UnityEngine.RenderTexture.active = null;
+			RenderTexture.active = null;
 			renderTex.Release();
 			Destroy( renderTex );
 
@@ -82,8 +83,8 @@ public class ScreenshotTool : UnityEngine.MonoBehaviour
             Destroy( pic );
 
             // create directory
-            if ( !Directory.Exists( UnityEngine.Application.dataPath + path ) )
-                Directory.CreateDirectory( UnityEngine.Application.dataPath + path );
+            if ( !Directory.Exists( Application.dataPath + path ) )
+                Directory.CreateDirectory( Application.dataPath + path );
 
             // create date string
             System.DateTime now = System.DateTime.Now;
@@ -93,11 +94,11 @@ public class ScreenshotTool : UnityEngine.MonoBehaviour
                         + "_" + now.Hour.ToString( "00" ) + now.Minute.ToString( "00" ) + now.Second.ToString( "00" );
 
             // write screenshot
-            File.WriteAllBytes( UnityEngine.Application.dataPath + path + "Screenshot_" + date + ".png", bytes );
+            File.WriteAllBytes( Application.dataPath + path + "Screenshot_" + date + ".png", bytes );
 
             // set back
-            UnityEngine.Camera.main.aspect = aspectOld;
-            UnityEngine.Camera.main.fieldOfView = fovOld;
+            Camera.main.aspect = aspectOld;
+            Camera.main.fieldOfView = fovOld;
         }
     }
 }

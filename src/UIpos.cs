@@ -18,9 +18,9 @@ public class UIpos
 	public float fadeState;
 	public UIposDelegate callback;
 	
-	public UnityEngine.Rect rectOn {get; protected set;} // Rect when on
-	public UnityEngine.Rect rectOff {get; protected set;} // Rect when off
-	public UnityEngine.Rect rectCurrent {get; protected set;}
+	public Rect rectOn {get; protected set;} // Rect when on
+	public Rect rectOff {get; protected set;} // Rect when off
+	public Rect rectCurrent {get; protected set;}
 
 	public UIpos(Rect _rectOn, Rect _rectOff, float _fadeSpeed, bool _on)
 	{
