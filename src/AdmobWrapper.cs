@@ -4,7 +4,7 @@ using System.Collections;
 
 public class AdmobWrapper : MonoBehaviour
 {
-	public float minDelayInSeconds = 120;		// delay between two banners
+	public float minDelayInSeconds = 120;		// delay between two interstitials
 	public float preloadDelayInSeconds = 100;	// time that needs to have elapsed before we START preloading the next interstitial ad
 	
 	public string keyIOS;
@@ -27,8 +27,7 @@ public class AdmobWrapper : MonoBehaviour
 		instance = this;
 		lastIntertitial = -minDelayInSeconds;
 
-		int shift = UnityEngine.Random.Range (100000, 9999999);
-		testID = shift.ToString ();
+		testID = UnityEngine.Random.Range (100000, 9999999).ToString ();
 
 		key = keyGoogle;
 		

@@ -42,7 +42,7 @@ public class CrossPromoWrapper : MonoBehaviour
 	public void Init ()
 	{
 		Debug.Log ("CrossPromoWrapper: Init()");
-		bool enabled = false;
+		bool configFound = false;
 		
 		// select config
 		Options settings = new Options();
@@ -53,7 +53,7 @@ public class CrossPromoWrapper : MonoBehaviour
 			if (configs[platformNr].full) continue;
 			settings.id = configs[platformNr].id;
 			settings.parentalMode = configs[platformNr].parental;
-			enabled = true;
+			configFound = true;
 			break;
 		}
 		
@@ -101,7 +101,7 @@ public class CrossPromoWrapper : MonoBehaviour
 			settings.pathSaveFile = Application.persistentDataPath + "/" + nameSaveFile;
 		}
 
-		if (enabled) CrossPromo.CrossPromo.Init (settings);
+		if (configFound) CrossPromo.CrossPromo.Init (settings);
 		else Debug.LogError ("CrossPromoWrapper: no suitable config found for " + settings.platform);
 	}
 	

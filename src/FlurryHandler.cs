@@ -115,12 +115,12 @@ public class FlurryHandler : MonoBehaviour
 		if (!flurryActive || !sessionActive)
 			return;
 		
-		Dictionary <string, string> dict2 = new Dictionary<string, string>();
+		Dictionary <string, string> closeParams = new Dictionary<string, string>();
 		foreach (var kvp in dict)
 		{
-			dict2.Add (kvp.Key, kvp.Value.ToString());
+			closeParams.Add (kvp.Key, kvp.Value.ToString());
 		}
-		LogEvent ("Close", dict2);
+		LogEvent ("Close", closeParams);
 		
 		sessionActive = false;
 		

@@ -672,10 +672,10 @@ public class IngameStore : MonoBehaviour
       }
       else
       {
-         List<IapItem> items1 = new List<IapItem>();
-         List<IapItem> items2 = new List<IapItem>();
-         List<IapItem> items3 = new List<IapItem>();
-         List<IapItem> items4 = new List<IapItem>();
+         List<IapItem> sortItems = new List<IapItem>();
+         List<IapItem> bundleItems = new List<IapItem>();
+         List<IapItem> otherItems = new List<IapItem>();
+         List<IapItem> boughtItems = new List<IapItem>();
 
          for (int i = 0; i < instance.items.Length; i++)
          {
@@ -685,37 +685,37 @@ public class IngameStore : MonoBehaviour
             }
             if (instance.items[i].amount > 0)
             {
-               items4.Add(instance.items[i]);
+               boughtItems.Add(instance.items[i]);
             }
             else if (instance.items[i].id.CompareTo(_sortID) == 0)
             {
-               items1.Add(instance.items[i]);
+               sortItems.Add(instance.items[i]);
    
             }
             else if (instance.items[i].Contains(_sortID))
             {
-               items2.Add(instance.items[i]);
+               bundleItems.Add(instance.items[i]);
             }
             else
             {
-               items3.Add(instance.items[i]);
+               otherItems.Add(instance.items[i]);
             }
          }
-         for (int i = 0; i < items1.Count; i++)
+         for (int i = 0; i < sortItems.Count; i++)
          {
-            IngameStoreUI.AddEntry (items1[i].id, items1[i].icon, items1[i].price, items1[i].coins, items1[i].description, (items1[i].amount > 0));
+            IngameStoreUI.AddEntry (sortItems[i].id, sortItems[i].icon, sortItems[i].price, sortItems[i].coins, sortItems[i].description, (sortItems[i].amount > 0));
          }
-         for (int i = 0; i < items2.Count; i++)
+         for (int i = 0; i < bundleItems.Count; i++)
          {
-            IngameStoreUI.AddEntry (items2[i].id, items2[i].icon, items2[i].price, items2[i].coins, items2[i].description, (items2[i].amount > 0));
+            IngameStoreUI.AddEntry (bundleItems[i].id, bundleItems[i].icon, bundleItems[i].price, bundleItems[i].coins, bundleItems[i].description, (bundleItems[i].amount > 0));
          }
-         for (int i = 0; i < items3.Count; i++)
+         for (int i = 0; i < otherItems.Count; i++)
          {
-            IngameStoreUI.AddEntry (items3[i].id, items3[i].icon, items3[i].price, items3[i].coins, items3[i].description, (items3[i].amount > 0));
+            IngameStoreUI.AddEntry (otherItems[i].id, otherItems[i].icon, otherItems[i].price, otherItems[i].coins, otherItems[i].description, (otherItems[i].amount > 0));
          }
-         for (int i = 0; i < items4.Count; i++)
+         for (int i = 0; i < boughtItems.Count; i++)
          {
-            IngameStoreUI.AddEntry (items4[i].id, items4[i].icon, items4[i].price, items4[i].coins, items4[i].description, (items4[i].amount > 0));
+            IngameStoreUI.AddEntry (boughtItems[i].id, boughtItems[i].icon, boughtItems[i].price, boughtItems[i].coins, boughtItems[i].description, (boughtItems[i].amount > 0));
          }
       }
 
@@ -805,7 +805,7 @@ public class IngameStore : MonoBehaviour
       }
 
 
-      coins +=  + _value;
+      coins += _value;
       if (coins < 0)
       {
          coins = 0;

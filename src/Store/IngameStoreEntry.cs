@@ -18,11 +18,11 @@ public class IngameStoreEntry : MonoBehaviour
    {
       get
       {
-         return button != null ? button.GetComponent<IngameStoreButton>().id : string.Empty;
+         return button != null ? button.id : string.Empty;
       }
       set
       {
-         button.GetComponent<IngameStoreButton>().id = value;
+         button.id = value;
       }
    }
    // ------------------------------------------------
