@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// box care, cleaning and animal touches (jobs 6, 7, 8), played after the tutorial
+// box care, cleaning and animal touches, played after the tutorial
 public class BoxTests
 {
 

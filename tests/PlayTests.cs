@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// jobs 3, 4, 5 and 9 of DESIGN §6 played from the host: savegame, tutorial, camera, transporter
+// played from the host: savegame, tutorial, camera, transporter
 public class PlayTests
 {
 	static bool Drawn(string _text) { return Engine.guiRecord.Any(g => g.text == _text); }
@@ -199,7 +199,7 @@ public class PlayTests
 	{
 		Play p = PlayTutorial(true);
 		AnimalBox empty = ParkManager.actAnimalBox;
-		empty.SetCleaned(true);	// cleaning is job 7's
+		empty.SetCleaned(true);	// cleaning has its own test
 		p.Tap("hud_btn_back", 30f);
 		AnimalInfo a = ParkManager.newAnimal;
 		Assert.True(a != null && a.ready);

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// the smaller scripts of the park scene (jobs 1 and 16)
+// the start and the smaller scripts of the park scene
 public class SmallTests
 {
 	// the park's start screen, after the intro
